@@ -269,7 +269,7 @@ public class ArrowController : MonoBehaviour{
                     bool isKilled = other.transform.GetComponent<HPController>().reduceHP(realHit);
                     // 死亡结算
                     if(isKilled){
-                        if(parentPlayer && m_playerEvent && m_playerEvent.playerType == EPlayerType.Player){
+                        if(parentPlayer && m_playerEvent && m_playerEvent.playerType == EPlayerType.ePlayer){
 							Singleton<ConditionManager>.Instance.offLineBeatNum++;
 							Singleton<UserDataManager>.Instance.arenaData.arenaList[(int)Singleton<AgeManager>.Instance.arenaType].killoffline ++;
 
@@ -306,13 +306,13 @@ public class ArrowController : MonoBehaviour{
             // 联网对战
             else{
                 // 我是攻击者
-                if( parentPlayer == null && other.GetComponent<PlayerEvent>().playerType == EPlayerType.Player){
+                if( parentPlayer == null && other.GetComponent<PlayerEvent>().playerType == EPlayerType.ePlayer){
                     if( !m_playerEvent.getIsWudi()){
                         Singleton<TempNetData>.Instance.myHurt = -realHit;
                     }
                 }
                 // 我是挨打者
-                else if( m_playerEvent.playerType == EPlayerType.Player && !other.GetComponent<PlayerEvent>().getIsWudi()){
+                else if( m_playerEvent.playerType == EPlayerType.ePlayer && !other.GetComponent<PlayerEvent>().getIsWudi()){
                     // The local player's shot adds self-damage from reflection minus life steal to
                     // myHurt, adds the enemy's loss to enemyHurt, and records which entity was
                     // hit.
@@ -333,7 +333,7 @@ public class ArrowController : MonoBehaviour{
         // 播放音效
         int index = Random.Range(1,4);
         // 自己打到别人
-        if( m_playerEvent.playerType == EPlayerType.Player){
+        if( m_playerEvent.playerType == EPlayerType.ePlayer){
             // A hit by the local player plays louder than one between other players.
             Singleton<AudioManager>.Instance.playSound("hitother"+index,other.transform,5);
         }else{
@@ -345,7 +345,7 @@ public class ArrowController : MonoBehaviour{
             other.transform.GetComponent<PlayerEvent>().CritAnimation();
         }
         // 相机震动
-        if( m_playerEvent.playerType == EPlayerType.Player || other.GetComponent<PlayerEvent>().playerType == EPlayerType.Player){
+        if( m_playerEvent.playerType == EPlayerType.ePlayer || other.GetComponent<PlayerEvent>().playerType == EPlayerType.ePlayer){
             Singleton<GameValues>.Instance.cameraShakeAni.Play("CamShake");
         }
 
@@ -787,7 +787,7 @@ public class ArrowController : MonoBehaviour{
                     // online and nail updates are enabled, the cross is uploaded instead of
                     // spawned locally; either way the moving one is destroyed.
                     if( currentDistance >= distance / 2.0f){
-                        if( m_playerEvent.playerType == EPlayerType.Player && Singleton<GameValues>.Instance.OnNet && Singleton<GameValues>.Instance.isUpdateNetNail){
+                        if( m_playerEvent.playerType == EPlayerType.ePlayer && Singleton<GameValues>.Instance.OnNet && Singleton<GameValues>.Instance.isUpdateNetNail){
                             Singleton<ArrowManager>.Instance.uploadJson(transform.localPosition.x,transform.localPosition.z,hit,ESkillType.Change_Cross);
                         }else{
                             createCrossStay();

@@ -90,7 +90,7 @@ public class ArrowEvent : MonoBehaviour
 	// Use this for initialization
 	void Start ()
     {
-        if (m_playerEvent.playerType == PlayerType.Self)
+        if (m_playerEvent.playerType == EPlayerType.ePlayer)
         {
             EasyJoystick.On_JoystickMoveStart += On_JoystickMoveStart;
             EasyJoystick.On_JoystickMove += On_JoystickMove;
@@ -147,7 +147,7 @@ public class ArrowEvent : MonoBehaviour
 
         // Only the local player has an aiming marker. For remote players jiantou stays null, which
         // is why each use checks it first.
-        if(m_playerEvent.playerType == PlayerType.Self)
+        if(m_playerEvent.playerType == EPlayerType.ePlayer)
         {
             jiantou = transform.Find("jiantou").transform;
         }
@@ -170,7 +170,7 @@ public class ArrowEvent : MonoBehaviour
 
     void OnDisable()
     {
-        if (m_playerEvent.playerType == PlayerType.Self)
+        if (m_playerEvent.playerType == EPlayerType.ePlayer)
         {
             EasyJoystick.On_JoystickMoveStart -= On_JoystickMoveStart;
             EasyJoystick.On_JoystickMove -= On_JoystickMove;
@@ -180,7 +180,7 @@ public class ArrowEvent : MonoBehaviour
 
     void OnDestroy() 
     {
-        if (m_playerEvent.playerType == PlayerType.Self)
+        if (m_playerEvent.playerType == EPlayerType.ePlayer)
         {
             EasyJoystick.On_JoystickMoveStart -= On_JoystickMoveStart;
             EasyJoystick.On_JoystickMove -= On_JoystickMove;
@@ -1670,7 +1670,7 @@ public class ArrowEvent : MonoBehaviour
 
     public void changeSightGlass()
     {
-        if (m_playerEvent.playerType == PlayerType.Self && jiantou)
+        if (m_playerEvent.playerType == EPlayerType.ePlayer && jiantou)
         {
             SpriteRenderer render = jiantou.GetComponent<SpriteRenderer>();
             Texture2D t1 = (Texture2D)Resources.Load("player/gong/sightglass");

@@ -17,7 +17,7 @@ public class AudioManager : Singleton<AudioManager> {
 			if (Vector3.Distance(player.localPosition, Singleton<GameValues>.Instance.player.transform.localPosition) > 10.0f) {
 				return ;
 			}
-			if (!player.GetComponent<PlayerEvent>() || player.GetComponent<PlayerEvent>().playerType != PlayerType.TYPE_MAIN) {
+			if (!player.GetComponent<PlayerEvent>() || player.GetComponent<PlayerEvent>().playerType != EPlayerType.ePlayer) {
 				volume *= 0.5f;
 			}
 

@@ -42,7 +42,7 @@ public class BabyDirectionSame : BabyBase
         }
         // Auto-fire or fire-melee owners switch the pet to timed auto-shooting instead of firing
         // once per owner shot.
-        if (m_arrowEvent.autoType != EAutoType.None || m_arrowEvent.meleeType == ESkillType.Melee_Fire)
+        if (m_arrowEvent.autoType != ESkillType.TYPE_END || m_arrowEvent.meleeType == ESkillType.Melee_Fire)
         {
             autoShooter = true;
             return;
@@ -97,7 +97,7 @@ public class BabyDirectionSame : BabyBase
         }
         if (!autoShooter)
         {
-            if (m_arrowEvent.autoType != EAutoType.None || m_arrowEvent.meleeType == ESkillType.Melee_Fire)
+            if (m_arrowEvent.autoType != ESkillType.TYPE_END || m_arrowEvent.meleeType == ESkillType.Melee_Fire)
             {
                 autoShooter = true;
             }

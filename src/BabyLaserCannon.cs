@@ -32,7 +32,7 @@ public class BabyLaserCannon : BabyBase
         {
             return;
         }
-        if (m_arrowEvent.autoType != EAutoType.None || m_arrowEvent.meleeType == ESkillType.Melee_Fire)
+        if (m_arrowEvent.autoType != ESkillType.TYPE_END || m_arrowEvent.meleeType == ESkillType.Melee_Fire)
         {
             autoShooter = true;
             return;
@@ -75,7 +75,7 @@ public class BabyLaserCannon : BabyBase
         }
         if (!autoShooter)
         {
-            if (m_arrowEvent.autoType != EAutoType.None || m_arrowEvent.meleeType == ESkillType.Melee_Fire)
+            if (m_arrowEvent.autoType != ESkillType.TYPE_END || m_arrowEvent.meleeType == ESkillType.Melee_Fire)
             {
                 autoShooter = true;
             }

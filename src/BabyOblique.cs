@@ -34,7 +34,7 @@ public class BabyOblique : BabyBase
         {
             return;
         }
-        if (m_arrowEvent.autoType != EAutoType.None || m_arrowEvent.meleeType == ESkillType.Melee_Fire)
+        if (m_arrowEvent.autoType != ESkillType.TYPE_END || m_arrowEvent.meleeType == ESkillType.Melee_Fire)
         {
             autoShooter = true;
             return;
@@ -79,7 +79,7 @@ public class BabyOblique : BabyBase
         }
         if (!autoShooter)
         {
-            if (m_arrowEvent.autoType != EAutoType.None || m_arrowEvent.meleeType == ESkillType.Melee_Fire)
+            if (m_arrowEvent.autoType != ESkillType.TYPE_END || m_arrowEvent.meleeType == ESkillType.Melee_Fire)
             {
                 autoShooter = true;
                 // Unlike the other pets, this return skips movement and state sync for the tick in

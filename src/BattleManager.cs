@@ -214,9 +214,10 @@ public class BattleManager : Singleton<BattleManager>
                     TempNetData.Instance.topFightStartNum = moveData.topFightNum;
                 }else {
                     if (TempNetData.Instance.topFightNum > TempNetData.Instance.topFightStartNum){
-                        // The whole gain since the start is added on each higher update, so the
-                        // stored total grows by it every time.
+                        // Only the gain since the last counted update is added; the baseline then
+                        // moves up to the new count.
                         UserDataManager.Instance.arenaData.arenaList[(int)AgeManager.Instance.arenaType].killonlineover +=  TempNetData.Instance.topFightNum - TempNetData.Instance.topFightStartNum;
+                        TempNetData.Instance.topFightStartNum = TempNetData.Instance.topFightNum;
                         UserDataManager.Instance.SaveArenaData();
                     }
                 }
@@ -228,6 +229,7 @@ public class BattleManager : Singleton<BattleManager>
                 }else {
                     if (TempNetData.Instance.fightNum > TempNetData.Instance.fightStartNum){
                         UserDataManager.Instance.arenaData.arenaList[(int)AgeManager.Instance.arenaType].killonline +=  TempNetData.Instance.fightNum - TempNetData.Instance.fightStartNum;
+                        TempNetData.Instance.fightStartNum = TempNetData.Instance.fightNum;
                         UserDataManager.Instance.SaveArenaData();
                     }
                 }

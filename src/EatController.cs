@@ -157,7 +157,7 @@ public class EatController : MonoBehaviour {
 		PlayerEffect.EatExp(transform.parent);
 		if (Singleton<GameValues>.Instance.OnNet)
 		{
-			if (m_playerEvent.playerType == EPlayerType.Player)
+			if (m_playerEvent.playerType == EPlayerType.ePlayer)
 			{
 				if(Singleton<GameValues>.Instance.isUpdateNetFood ){
 					string index  = other.gameObject.name;
@@ -193,7 +193,7 @@ public class EatController : MonoBehaviour {
 		else
 		{
 			Singleton<FoodsManager>.Instance.removeFood(EFoodType.Exp, other.gameObject);
-			if(m_playerEvent.playerType == EPlayerType.Player){
+			if(m_playerEvent.playerType == EPlayerType.ePlayer){
 				// Each bubble gives 1 experience times the player's replyExp; AI characters
 				// instead add 10 to their skill counter.
 				Singleton<LevelManager>.Instance.addExp(eatexp*m_playerEvent.replyExp);
@@ -209,7 +209,7 @@ public class EatController : MonoBehaviour {
 		PlayerEffect.EatHP(transform.parent);
 		if (Singleton<GameValues>.Instance.OnNet)
 		{
-			if (m_playerEvent.playerType == EPlayerType.Player)
+			if (m_playerEvent.playerType == EPlayerType.ePlayer)
 			{
 				if(Singleton<GameValues>.Instance.isUpdateNetFood ){
 					string index  = other.gameObject.name;

@@ -42,7 +42,7 @@ public class PlayerEffect : Singleton<PlayerEffect>
 			return;
 		// Only the local player gets the level-up effect and camera shake; other characters return
 		// without any effect.
-		if(player.GetComponent<PlayerEvent>().playerType == EPlayerType.Player)
+		if(player.GetComponent<PlayerEvent>().playerType == EPlayerType.ePlayer)
         {
 			Singleton<GameValues>.Instance.cameraShakeAni.Play("CamShake");
         }

@@ -10,6 +10,7 @@ public enum EPlayerType
 	eNone,
 	eMe,
 	eEnemy,
+	eAI,
 }
 
 

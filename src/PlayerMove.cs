@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Mogo.Util;
 
 /// <summary>
 /// Applies server snapshots to the local hero; check() must run before init() so the cached

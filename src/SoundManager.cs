@@ -26,7 +26,7 @@ public class SoundManager : Singleton<SoundManager>
 
     public bool getSound()
     {
-        return sound;
+        return PlayerPrefs.GetInt("sound", 1) == 1;
 
     }
 

@@ -179,7 +179,7 @@ public class SkillController : MonoBehaviour
 		{
 			return;
 		}
-		if (m_playerEvent.playerType == EPlayerType.MySelf)
+		if (m_playerEvent.playerType == EPlayerType.ePlayer)
 		{
 			JsonData skills = Singleton<SkillManager>.Instance.m_mySkill;
 			// A leading -1 in the local player's skill array acts as a placeholder, so the array
@@ -424,7 +424,7 @@ public class SkillController : MonoBehaviour
 		// The speed bonus only changes moveSpeedBase for the local player.
 		case ESkillType.Ability_Speed:
 		case ESkillType.Ability_Speed2:
-			if (m_playerEvent.playerType == EPlayerType.MySelf)
+			if (m_playerEvent.playerType == EPlayerType.ePlayer)
 			{
 				m_playerEvent.moveSpeedBase += m_currentSkillList[index].value1;
 			}
@@ -496,7 +496,7 @@ public class SkillController : MonoBehaviour
 			break;
 		case ESkillType.Special_Hawkeye1:
 		case ESkillType.Special_Hawkeye2:
-			if (m_playerEvent.playerType == EPlayerType.MySelf)
+			if (m_playerEvent.playerType == EPlayerType.ePlayer)
 			{
 				Singleton<GameValues>.Instance.camera.transform.parent.GetComponent<CameraManager>().setSniper();
 			}
@@ -765,7 +765,7 @@ public class SkillController : MonoBehaviour
 		// The auto-fire interval restarts from updateTimeInit before the ModiHitInter divisions
 		// below.
 		m_arrowEvent.updateTime = m_arrowEvent.updateTimeInit;
-		if (m_playerEvent.playerType == EPlayerType.MySelf)
+		if (m_playerEvent.playerType == EPlayerType.ePlayer)
 		{
 			m_playerEvent.updateSpeed();
 		}
@@ -801,7 +801,7 @@ public class SkillController : MonoBehaviour
 		{
 			m_playerEvent.moveSpeed = 7.5f;
 		}
-		if (m_playerEvent.playerType == EPlayerType.MySelf)
+		if (m_playerEvent.playerType == EPlayerType.ePlayer)
 		{
 			Singleton<GameValues>.Instance.moveJoy.GetComponent<EasyJoystick>().speed = Vector2.one * m_playerEvent.moveSpeed;
 		}

@@ -1,0 +1,9 @@
+/// <summary>
+/// AI strength tier.
+/// </summary>
+public enum EAIType
+{
+	Heigh,
+	Middle,
+	Common,
+}

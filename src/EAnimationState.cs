@@ -1,0 +1,6 @@
+public enum EAnimationState
+{
+	eStand,
+	eRun,
+	eShoot,
+}

@@ -1,0 +1,9 @@
+public enum EArrowDirectionType
+{
+	Forward,
+	Backward,
+	Up,
+	Down,
+	ForwardUp,
+	ForwardDown,
+}

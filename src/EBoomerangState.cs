@@ -1,0 +1,8 @@
+/// <summary>
+/// A boomerang starts going forward (the default).
+/// </summary>
+public enum EBoomerangState
+{
+	Forward,
+	Backward,
+}

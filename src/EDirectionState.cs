@@ -1,0 +1,7 @@
+public enum EDirectionState
+{
+	Up,
+	Down,
+	Left,
+	Right,
+}

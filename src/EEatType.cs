@@ -1,0 +1,5 @@
+public enum EEatType
+{
+	EXP,
+	HP,
+}

@@ -1,0 +1,5 @@
+public enum EFoodType
+{
+	Exp,
+	HP,
+}

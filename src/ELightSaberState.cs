@@ -1,0 +1,9 @@
+/// <summary>
+/// The light saber swing starts idle (None, the default).
+/// </summary>
+public enum ELightSaberState
+{
+	None,
+	Forward,
+	Backward,
+}

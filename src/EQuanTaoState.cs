@@ -1,0 +1,5 @@
+public enum EQuanTaoState
+{
+	None,
+	Forward,
+}

@@ -1,0 +1,5 @@
+public enum TipType
+{
+	ETip_Skill,
+	ETip_Defeat,
+}
