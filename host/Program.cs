@@ -52,6 +52,7 @@ static class Program
 					case "pause": EngineHost.ApplicationPause(true); break;
 					case "resume": EngineHost.ApplicationPause(false); break;
 					case "show": Show(); break;
+					case "dump": foreach (GameObject g in EngineHost.AllObjects()) if (g.activeInHierarchy && (a.Length < 2 || PathOf(g.transform).Contains(a[1]))) Console.WriteLine(PathOf(g.transform) + " " + g.transform.position); break;
 					case "quit": return;
 					default: Console.WriteLine("unknown command " + a[0]); break;
 				}
