@@ -1,7 +1,8 @@
 // The engine's part in a console: loads the start scene "Game", runs frames, and turns the commands
 // typed on standard input (one a line) into input and printouts. It adds no game logic.
 // Settings: GAME_SEED (random seed), GAME_PREFS (the PlayerPrefs file, read by the engine),
-// GAME_SERVER (host:port of the game server, for NetConfig's HTTP and socket URLs).
+// GAME_SERVER (host:port of the game server, for NetConfig's HTTP and socket URLs; frames then run
+// at wall-clock pace).
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -15,7 +16,8 @@ static class Program
 		string seed = Environment.GetEnvironmentVariable("GAME_SEED");
 		if (!string.IsNullOrEmpty(seed)) UnityEngine.Random.InitState(int.Parse(seed));
 		string server = Environment.GetEnvironmentVariable("GAME_SERVER");
-		if (!string.IsNullOrEmpty(server))
+		bool online = !string.IsNullOrEmpty(server);
+		if (online)
 		{
 			NetConfig.HttpUrl = "http://" + server;
 			NetConfig.SocketUrl = "ws://" + server;
@@ -31,7 +33,8 @@ static class Program
 			{
 				switch (a[0])
 				{
-					case "frames": EngineHost.RunFrames(int.Parse(a[1])); break;
+					// Online, frames keep wall-clock pace (0.02 s each), as the server's replies do.
+					case "frames": for (int n = int.Parse(a[1]); n > 0; n--) { EngineHost.Frame(); if (online) System.Threading.Thread.Sleep(20); } break;
 					case "click": { GameObject go = Find(a[1]); if (go) UICamera.Notify(go, "OnClick", null); break; }
 					case "type":
 						{
@@ -52,7 +55,6 @@ static class Program
 					case "pause": EngineHost.ApplicationPause(true); break;
 					case "resume": EngineHost.ApplicationPause(false); break;
 					case "show": Show(); break;
-					case "dump": foreach (GameObject g in EngineHost.AllObjects()) if (g.activeInHierarchy && (a.Length < 2 || PathOf(g.transform).Contains(a[1]))) Console.WriteLine(PathOf(g.transform) + " " + g.transform.position); break;
 					case "quit": return;
 					default: Console.WriteLine("unknown command " + a[0]); break;
 				}

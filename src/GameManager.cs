@@ -29,7 +29,8 @@ public class GameManager : MonoBehaviour {
 		skillManager.m_skillContent = LoadSkill.getSkillContentt("CSV/skillcontent");
 		skillManager.onStart();
 		Singleton<LevelManager>.Instance.onStart();
-		Singleton<FoodsManager>.Instance.onStart();
+		// FoodsManager is left to the first match (resetAndPause runs its onStart): once it exists
+		// its Update tops up food on the tile map, which only a match start reads.
 		Singleton<MapRandomer>.Instance.onStart();
 		Singleton<GuideManager>.Instance.onStart();
 		Singleton<TipsManager>.Instance.OnStart();

@@ -137,12 +137,11 @@ public class Match
 				h.Hp = Math.Min(h.Max, h.Hp + 20);
 		}
 		Hurt(h, (float)(double)m["myHurt"]);
-		// A player's client reports its own damage; a bot's damage comes from its attacker.
-		if (Heroes.TryGetValue((long)m["enemyId"], out Hero target) && target != h)
+		// The attacker's client reports the damage it dealt; the target takes it.
+		if (Heroes.TryGetValue((long)m["enemyId"], out Hero target) && target != h && target.Hp > 0)
 		{
 			target.LastHit = h.Eid;
-			if (target.Ws == null && target.Hp > 0)
-				Hurt(target, (float)(double)m["enemyHurt"]);
+			Hurt(target, (float)(double)m["enemyHurt"]);
 		}
 	}
 
