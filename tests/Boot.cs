@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -12,8 +13,10 @@ static class Boot
 {
 	public static void Start(bool keepPrefs = false)
 	{
-		Environment.SetEnvironmentVariable("GAME_PREFS", Path.Combine(Path.GetTempPath(), "game-tests-prefs.json"));
+		Environment.SetEnvironmentVariable("GAME_PREFS", Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Environment.ProcessId + ".json"));
 		EngineHost.Reset();
+		// The open-panel stack is static: a new game in the same process starts with none.
+		UIManager.m_stack.Clear();
 		if (!keepPrefs)
 			PlayerPrefs.DeleteAll();
 		UnityEngine.Random.InitState(1);
@@ -24,6 +27,21 @@ static class Boot
 	public static GameObject Find(string name)
 	{
 		return EngineHost.AllObjects().FirstOrDefault(o => o.activeInHierarchy && o.name == name);
+	}
+
+	/// <summary>Runs frames at the engine's pace (0.02 s) in wall-clock time until cond holds; false after the seconds pass.
+	/// Online replies arrive in wall-clock time.</summary>
+	public static bool Until(Func<bool> cond, double seconds)
+	{
+		DateTime end = DateTime.Now.AddSeconds(seconds);
+		while (!cond())
+		{
+			if (DateTime.Now > end)
+				return false;
+			EngineHost.Frame();
+			Thread.Sleep(20);
+		}
+		return true;
 	}
 
 	public static void Click(string name)

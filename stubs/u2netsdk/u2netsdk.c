@@ -223,19 +223,25 @@ static void base64(const unsigned char *in, int n, char *out)
 	*out = 0;
 }
 
-static int handshake(int fd, const char *host, const char *port, const char *path)
+static int handshake(loop *l, int fd, const char *host, const char *port, const char *path)
 {
 	unsigned char key[16];
 	char k64[32], req[1024], resp[4096];
 	int i, n = 0;
+	struct pollfd pfd = {fd, POLLIN, 0};
 	for (i = 0; i < 16; i++) key[i] = rand();
 	base64(key, 16, k64);
 	snprintf(req, sizeof req, "GET %s HTTP/1.1\r\nHost: %s:%s\r\nUpgrade: websocket\r\nConnection: Upgrade\r\n"
 		"Sec-WebSocket-Key: %s\r\nSec-WebSocket-Version: 13\r\n\r\n", path, host, port, k64);
 	if (sendall(fd, req, strlen(req))) return -1;
 	/* read the reply head byte by byte so no frame bytes are taken with it */
-	while (n < (int)sizeof resp - 1 && (n < 4 || memcmp(resp + n - 4, "\r\n\r\n", 4)))
+	while (n < (int)sizeof resp - 1 && (n < 4 || memcmp(resp + n - 4, "\r\n\r\n", 4))) {
+		if (poll(&pfd, 1, 20) == 0) { /* a server that does not answer: wait, unless the loop is stopped */
+			if (l->stop) return -1;
+			continue;
+		}
 		if (recv(fd, resp + n++, 1, 0) != 1) return -1;
+	}
 	resp[n] = 0;
 	return strncmp(resp + 8, " 101", 4) ? -1 : 0;
 }
@@ -308,7 +314,7 @@ static void *wsloop(void *arg)
 	struct pollfd pfd;
 	parseurl(l->url, host, port, path);
 	fd = dial(host, port);
-	if (fd >= 0 && handshake(fd, host, port, path)) {
+	if (fd >= 0 && handshake(l, fd, host, port, path)) {
 		close(fd);
 		fd = -1;
 	}
@@ -316,7 +322,8 @@ static void *wsloop(void *arg)
 		pthread_mutex_lock(&l->mu);
 		l->running = 0;
 		pthread_mutex_unlock(&l->mu);
-		pushevent(l, "OT_WsConnectErrorRST", "connect failed");
+		if (!l->stop) pushevent(l, "OT_WsConnectErrorRST", "connect failed");
+		else if (!l->quiet) pushevent(l, "OT_WsCloseRST", "closed");
 		return NULL;
 	}
 	pthread_mutex_lock(&l->sendmu);
@@ -428,7 +435,8 @@ int u2_runTaskLoop(const char *name)
 	loop *l = find(name);
 	if (!l) return -1;
 	l->wanted = 1;
-	if (!l->paused) start(l);
+	l->paused = 0; /* running a loop again ends a pause the game did not resume */
+	start(l);
 	return 0;
 }
 

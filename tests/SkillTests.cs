@@ -1,0 +1,118 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static MatchBoot;
+
+/// <summary>Levelling up, the slot machine's offer and what each kind of chosen skill does to the player.</summary>
+public class SkillTests : System.IDisposable
+{
+	public void Dispose() { Clean(); }
+
+	static SkillManager Skills { get { return Singleton<SkillManager>.Instance; } }
+	static LevelManager Levels { get { return Singleton<LevelManager>.Instance; } }
+
+	[Fact]
+	public void LevelUpFillsTheBarSpinsThreeSkillsAndTheChoiceIsLearnedAndCollected()
+	{
+		Playing();
+		Eat(3);
+		EngineHost.RunFrames(150);
+		Assert.Equal(0.5f, Levels.ExpBar.value, 3);
+		Assert.Equal("LV 1", Levels.LabelLevel.text);
+		Eat(3);
+		Assert.Equal("LV 2", Levels.LabelLevel.text);
+		Assert.True(Skills.SkillObject.activeSelf);
+		Assert.False(Game.canChooseSkill);
+		EngineHost.RunFrames(110);
+		Assert.True(Game.canChooseSkill);
+		int[] offer = Offered();
+		Assert.Equal(3, offer.Distinct().Count());
+		Assert.All(offer, id => Assert.True(Skills.m_SkillList.ContainsKey(id)));
+		Assert.DoesNotContain(offer, id => Of<SkillController>(Player).m_learnSkillList.Contains((ESkillType)id));
+		Boot.Click("skill2");
+		Assert.False(Skills.SkillObject.activeSelf);
+		Assert.Contains((ESkillType)offer[1], Of<SkillController>(Player).m_learnSkillList);
+		Assert.True(Singleton<UserDataManager>.Instance.getIsCollect(Skills.m_SkillList[offer[1]].ContentID));
+	}
+
+	[Theory]
+	[InlineData(ESkillType.Ability_AddHit1, "hit", 5f)]
+	[InlineData(ESkillType.Ability_AddDefence1, "defence", 3f)]
+	[InlineData(ESkillType.Ability_AddMaxHp1, "MaxHP", 25f)]
+	public void StatSkillsRaiseTheirStat(ESkillType skill, string stat, float by)
+	{
+		Offline();
+		EngineHost.RunFrames(110);
+		float before = Stat(stat);
+		Choose(0, (int)skill);
+		Assert.Equal(before + by, Stat(stat), 3);
+	}
+
+	static float Stat(string name)
+	{
+		return name == "MaxHP" ? Of<HPController>(Player).MaxHP : (float)typeof(PlayerEvent).GetField(name).GetValue(Of<PlayerEvent>(Player));
+	}
+
+	[Fact]
+	public void ArrowCountSkillAddsAnArrowToEachShot()
+	{
+		Playing((int)ESkillType.Arrow_Forward);
+		Push(Game.arrowJoy, 0, 1, 3);
+		EngineHost.RunFrames(3);
+		Assert.Equal(2, ArrowsOf(Player).Length);
+	}
+
+	[Fact]
+	public void ArrowTypeSkillChangesWhatIsShot()
+	{
+		Playing((int)ESkillType.Change_Sniper);
+		Push(Game.arrowJoy, 0, 1, 3);
+		EngineHost.RunFrames(3);
+		Assert.Equal(ESkillType.Change_Sniper, Assert.Single(ArrowsOf(Player)).arrowType);
+	}
+
+	[Fact]
+	public void PetFollowsThePlayerAndShootsWithIt()
+	{
+		Playing((int)ESkillType.Pet_DirectionSameBaby);
+		BabyDirectionSame pet = Assert.Single(Game.BabyObjects.GetComponentsInChildren<BabyDirectionSame>());
+		Push(Game.moveJoy, 1, 0, 60);
+		EngineHost.RunFrames(60);
+		Assert.InRange(Vector3.Distance(pet.transform.position, Player.transform.position), 0f, 2f);
+		Push(Game.arrowJoy, 0, 1, 3);
+		EngineHost.RunFrames(3);
+		Assert.Single(ArrowsOf(Player), a => a.name == "baby");
+	}
+
+	[Fact]
+	public void ShieldSkillGivesAShieldCirclingThePlayer()
+	{
+		Playing((int)ESkillType.Get_Shield);
+		Transform ring = Player.transform.Find("rotateDun");
+		Transform shield = ring.GetChild(0);
+		Vector3 at = shield.position - Player.transform.position;
+		EngineHost.RunFrames(25);
+		Vector3 now = shield.position - Player.transform.position;
+		// One unit out at arrow height, turning 120 degrees a second.
+		Assert.Equal(1f, now.magnitude, 2);
+		Assert.Equal(0f, now.y, 2);
+		Assert.Equal(60f, Mathf.Acos((at.x * now.x + at.z * now.z) / (at.magnitude * now.magnitude)) * 180f / Mathf.PI, 1f);
+	}
+
+	[Fact]
+	public void ExperienceCarriesOverIntoTheNextLevelsUpToMax()
+	{
+		Playing();
+		// Level 1 needs 6 and level 2 needs 8: 15 leaves 1 of level 3's 10.
+		Levels.addExp(15);
+		Assert.Equal(3, Levels.getLevel());
+		Assert.Equal("LV 3", Levels.LabelLevel.text);
+		Assert.Equal(150, Levels.totalCount);
+		EngineHost.RunFrames(100);
+		Assert.Equal(0.1f, Levels.ExpBar.value, 3);
+		Levels.addExp(10000);
+		Assert.Equal(25, Levels.getLevel());
+		Assert.Equal("MAX", Levels.LabelLevel.text);
+		Assert.Equal(1f, Levels.ExpBar.value);
+	}
+}
