@@ -24,10 +24,13 @@ static class Boot
 		EngineHost.RunFrames(2);
 	}
 
-	public static GameObject Find(string name)
+	/// <summary>The active object with that name, or whose path ends with the given one, e.g. "SetingPanel(Clone)/sound".</summary>
+	public static GameObject Find(string path)
 	{
-		return EngineHost.AllObjects().FirstOrDefault(o => o.activeInHierarchy && o.name == name);
+		return EngineHost.AllObjects().FirstOrDefault(o => o.activeInHierarchy && ("/" + PathOf(o.transform)).EndsWith("/" + path));
 	}
+
+	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
 	/// <summary>Runs frames at the engine's pace (0.02 s) in wall-clock time until cond holds; false after the seconds pass.
 	/// Online replies arrive in wall-clock time.</summary>

@@ -11,16 +11,12 @@ static class MatchBoot
 	/// <summary>The start menu, a nickname typed, "offline" clicked; past the tutorial unless firstGame.</summary>
 	public static void Offline(bool firstGame = false)
 	{
-		Clean();
 		Boot.Start();
 		if (!firstGame)
 			Singleton<UserDataManager>.Instance.setIsFirstGame();
 		Boot.Find("inputItem").GetComponent<UIInput>().value = "Bob";
 		Boot.Click("offlineButton");
 	}
-
-	/// <summary>The panel stack is static: a panel left on it from a finished test keeps the next start menu from opening.</summary>
-	public static void Clean() { UIManager.m_stack.Clear(); }
 
 	/// <summary>An offline match after the first skill is chosen (by default one that leaves the shots plain), so both sticks are on.</summary>
 	public static void Playing(int skill = (int)ESkillType.Ability_AddDistance1)

@@ -3,10 +3,8 @@ using UnityEngine;
 using Xunit;
 using static MatchBoot;
 
-public class MatchTests : System.IDisposable
+public class MatchTests
 {
-	public void Dispose() { Clean(); }
-
 	[Fact]
 	public void FirstGameTutorialEndsInAMatch()
 	{

@@ -34,7 +34,6 @@ public class OnlineTests : IDisposable
 		server = server ?? Server;
 		NetConfig.HttpUrl = "http://" + server;
 		NetConfig.SocketUrl = "ws://" + server;
-		Clean();
 		Boot.Start();
 		Singleton<UserDataManager>.Instance.setIsFirstGame();
 		Boot.Find("inputItem").GetComponent<UIInput>().value = nick;

@@ -6,9 +6,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The rules the menu and the matches rest on: tables, texts, unlocks and the online kill counts.</summary>
-public class RulesTests : System.IDisposable
+public class RulesTests
 {
-	public void Dispose() { UIManager.m_stack.Clear(); }
 
 	static UserDataManager Data { get { return Singleton<UserDataManager>.Instance; } }
 	static TempNetData Net { get { return Singleton<TempNetData>.Instance; } }
@@ -71,7 +70,7 @@ public class RulesTests : System.IDisposable
 	[Fact]
 	public void LanguageLookupFollowsTheChosenLanguageAndKeepsUnknownIds()
 	{
-		StartMenuTests.Open();
+		Boot.Start();
 		LanguageManager lang = Singleton<LanguageManager>.Instance;
 		Assert.Equal(SystemLanguage.English, lang.getLanguageType());
 		Assert.Equal("Settings", lang.getLanguageByTID("setting"));
@@ -97,7 +96,7 @@ public class RulesTests : System.IDisposable
 	[Fact]
 	public void GameOverUnlocksSkinsAndArenasAtTheirThresholds()
 	{
-		StartMenuTests.Open();
+		Boot.Start();
 		ConditionManager cond = Singleton<ConditionManager>.Instance;
 		// Only the free skin: unlocked without lighting the new-skin dot.
 		cond.offLineBeatNum = 9;
@@ -138,7 +137,7 @@ public class RulesTests : System.IDisposable
 		GameOver(100);
 		Assert.True(Data.getArenaUnlock(EArenaType.eDark));
 		// The unlocks are saved: the next start shows them.
-		StartMenuTests.Open(keepPrefs: true);
+		Boot.Start(keepPrefs: true);
 		Assert.True(Data.getArenaUnlock(EArenaType.eDark));
 		Assert.True(Data.getIsUnlockSkinId(2));
 	}
@@ -154,7 +153,7 @@ public class RulesTests : System.IDisposable
 	/// <summary>An online match as the pairing reply and the socket's open set it up.</summary>
 	static void OnlineMatch()
 	{
-		StartMenuTests.Open();
+		Boot.Start();
 		// Online play comes after the first (offline) game.
 		Data.setIsFirstGame();
 		Net.userId = 7;
@@ -194,7 +193,7 @@ public class RulesTests : System.IDisposable
 		Assert.Equal(1, arena.killonlineover);
 		Assert.Equal(5, Net.fightNum);
 		Assert.Equal(2, Net.topFightNum);
-		StartMenuTests.Open(keepPrefs: true);
+		Boot.Start(keepPrefs: true);
 		Assert.Equal(3, Data.arenaData.arenaList[1].killonline);
 	}
 

@@ -4,10 +4,8 @@ using Xunit;
 using static MatchBoot;
 
 /// <summary>Levelling up, the slot machine's offer and what each kind of chosen skill does to the player.</summary>
-public class SkillTests : System.IDisposable
+public class SkillTests
 {
-	public void Dispose() { Clean(); }
-
 	static SkillManager Skills { get { return Singleton<SkillManager>.Instance; } }
 	static LevelManager Levels { get { return Singleton<LevelManager>.Instance; } }
 

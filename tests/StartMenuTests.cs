@@ -4,43 +4,21 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The start menu's jobs, through its buttons, inputs and saved data.</summary>
-public class StartMenuTests : IDisposable
+public class StartMenuTests
 {
-	public void Dispose() { UIManager.m_stack.Clear(); }
 
 	static UserDataManager Data { get { return Singleton<UserDataManager>.Instance; } }
 
-	/// <summary>A start, or a restart keeping the saved data; the panel stack is static and outlives the engine reset.</summary>
-	internal static void Open(bool keepPrefs = false)
-	{
-		UIManager.m_stack.Clear();
-		Boot.Start(keepPrefs);
-	}
-
-	/// <summary>The active object whose path ends with the given one, e.g. "SetingPanel(Clone)/sound".</summary>
-	static GameObject At(string path)
-	{
-		return EngineHost.AllObjects().Find(o => o.activeInHierarchy && ("/" + PathOf(o.transform)).EndsWith("/" + path));
-	}
-
-	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
-
-	static void Click(string path)
-	{
-		UICamera.Notify(At(path), "OnClick", null);
-		EngineHost.RunFrames(2);
-	}
-
 	/// <summary>A start menu object, shown or not.</summary>
 	static GameObject Go(string path) { return Boot.Find("LoginPanel(Clone)").transform.Find(path).gameObject; }
-	static string Text(string path) { return At(path).GetComponent<UILabel>().text; }
-	static string Sprite(string path) { return At(path).GetComponent<UISprite>().spriteName; }
+	static string Text(string path) { return Boot.Find(path).GetComponent<UILabel>().text; }
+	static string Sprite(string path) { return Boot.Find(path).GetComponent<UISprite>().spriteName; }
 	static UIInput Input { get { return Go("inputItem").GetComponent<UIInput>(); } }
 
 	[Fact]
 	public void FirstStartShowsNicknameInputAndTheLockedInFirstArenaWithoutScores()
 	{
-		Open();
+		Boot.Start();
 		Assert.Equal("Enter your nickname", Text("inputItem/Label"));
 		Assert.Equal("", Input.value);
 		Assert.False(Go("currentScore").activeSelf);
@@ -60,10 +38,10 @@ public class StartMenuTests : IDisposable
 	[Fact]
 	public void TypedNicknameKeepsNameCharactersAndTheDiceDrawsAListedName()
 	{
-		Open();
+		Boot.Start();
 		Input.value = "Bo b<i>!";
 		Assert.Equal("Bobi", Input.value);
-		Click("changeNameButton");
+		Boot.Click("changeNameButton");
 		Assert.NotEqual("Bobi", Input.value);
 		Assert.Contains(Input.value, LoadSkill.getNameList());
 		Assert.Equal(Input.value, Text("inputItem/Label"));
@@ -72,7 +50,7 @@ public class StartMenuTests : IDisposable
 	[Fact]
 	public void ArenaArrowsBrowseTheFourArenasWithTheirLockProgressOnceArenaOneWasPlayed()
 	{
-		Open();
+		Boot.Start();
 		UserArenaOne[] arenas = Data.arenaData.arenaList;
 		arenas[1].gameNumber = 1;
 		arenas[1].maxofflineScore = 900;
@@ -81,11 +59,11 @@ public class StartMenuTests : IDisposable
 		arenas[2].killonline = 50;
 		arenas[3].killonline = 7;
 		Data.SaveArenaData();
-		Open(keepPrefs: true);
+		Boot.Start(keepPrefs: true);
 		Assert.False(Go("Container/buttonLeft").activeSelf);
 		Assert.True(Go("Container/buttonRight").activeSelf);
 
-		Click("Container/buttonRight");
+		Boot.Click("Container/buttonRight");
 		Assert.Equal("Advanced Arena", Text("Container/title/arena_name"));
 		Assert.Equal("arena_icon_2", Sprite("Container/arena_icon"));
 		Assert.Equal(Singleton<AgeManager>.Instance.getArenaColor(2), Go("Container/title").GetComponent<UISprite>().color);
@@ -94,59 +72,59 @@ public class StartMenuTests : IDisposable
 		Assert.Contains("[35BF15]1200[-][575454]/2500", Text("Container/lockobj/lock_con"));
 		Assert.True(Go("Container/buttonLeft").activeSelf);
 
-		Click("Container/buttonRight");
+		Boot.Click("Container/buttonRight");
 		Assert.StartsWith("[575454]Advanced Arena", Text("Container/lockobj/lock_con"));
 		Assert.Contains("170[-][575454]/200", Text("Container/lockobj/lock_con"));
-		Click("Container/buttonRight");
+		Boot.Click("Container/buttonRight");
 		Assert.Equal("Dark Arena", Text("Container/title/arena_name"));
 		Assert.Contains("7[-][575454]/300", Text("Container/lockobj/lock_con"));
 		Assert.False(Go("Container/buttonRight").activeSelf);
 
-		Click("Container/buttonLeft");
+		Boot.Click("Container/buttonLeft");
 		Assert.Equal("Full Fire Arena", Text("Container/title/arena_name"));
 		Assert.True(Go("Container/buttonRight").activeSelf);
 		// The arena last shown is the one the next start opens on.
-		Open(keepPrefs: true);
+		Boot.Start(keepPrefs: true);
 		Assert.Equal("Full Fire Arena", Text("Container/title/arena_name"));
 	}
 
 	[Fact]
 	public void MusicAndSoundTogglesAreKeptAfterARestart()
 	{
-		Open();
-		Click("settingButton");
+		Boot.Start();
+		Boot.Click("settingButton");
 		Assert.Equal("Music On", Text("SetingPanel(Clone)/music/Label"));
 		Assert.Equal("Sound On", Text("SetingPanel(Clone)/sound/Label"));
-		Click("SetingPanel(Clone)/music");
-		Click("SetingPanel(Clone)/sound");
+		Boot.Click("SetingPanel(Clone)/music");
+		Boot.Click("SetingPanel(Clone)/sound");
 		Assert.Equal("Music Off", Text("SetingPanel(Clone)/music/Label"));
 		Assert.Equal("Sound Off", Text("SetingPanel(Clone)/sound/Label"));
 		Assert.True(Boot.Find("bgmusic").GetComponent<AudioSource>().mute);
 
-		Open(keepPrefs: true);
+		Boot.Start(keepPrefs: true);
 		Assert.True(Boot.Find("bgmusic").GetComponent<AudioSource>().mute);
 		Assert.Equal("voice_off", Sprite("sound/soundButton"));
-		Click("settingButton");
+		Boot.Click("settingButton");
 		Assert.Equal("Music Off", Text("SetingPanel(Clone)/music/Label"));
 		Assert.Equal("Sound Off", Text("SetingPanel(Clone)/sound/Label"));
-		Click("SetingPanel(Clone)/sound");
+		Boot.Click("SetingPanel(Clone)/sound");
 		Assert.Equal("Sound On", Text("SetingPanel(Clone)/sound/Label"));
 	}
 
 	[Fact]
 	public void SavedNameAndScoresShowAndALanguageSwitchRelabelsBothPanels()
 	{
-		Open();
+		Boot.Start();
 		Data.setNickName("Bob");
 		Data.setFinalScore(120);
 		Data.setBestScore(300);
-		Open(keepPrefs: true);
+		Boot.Start(keepPrefs: true);
 		Assert.Equal("Bob", Input.value);
 		Assert.Equal("Bob", Text("inputItem/Label"));
 		Assert.Equal("Score: 120", Text("currentScore"));
 		Assert.Equal("Best: 300", Text("bestScore"));
-		Click("settingButton");
-		Click("languages/language5");
+		Boot.Click("settingButton");
+		Boot.Click("languages/language5");
 		Assert.Equal("设置", Text("SetingPanel(Clone)/title"));
 		Assert.Equal("音乐开", Text("SetingPanel(Clone)/music/Label"));
 		Assert.Equal("在线游戏", Text("startButton/StartLabel"));
@@ -154,14 +132,14 @@ public class StartMenuTests : IDisposable
 		Assert.Equal("初级竞技场", Text("Container/title/arena_name"));
 		Assert.Equal("当前得分：120", Text("currentScore"));
 		Assert.Equal("角色", Text("role/chooseSkinButton/skinLabel"));
-		Click("SetingPanel(Clone)/closeButton");
+		Boot.Click("SetingPanel(Clone)/closeButton");
 		Assert.Null(Boot.Find("SetingPanel(Clone)"));
 
-		Open(keepPrefs: true);
+		Boot.Start(keepPrefs: true);
 		Assert.Equal("最高得分：300", Text("bestScore"));
-		Click("settingButton");
+		Boot.Click("settingButton");
 		Assert.Equal("language5", Boot.Find("CheckFlag").transform.parent.name);
-		Click("languages/language1");
+		Boot.Click("languages/language1");
 		Assert.Equal("Settings", Text("SetingPanel(Clone)/title"));
 		Assert.Equal("Play online", Text("startButton/StartLabel"));
 	}
@@ -169,9 +147,9 @@ public class StartMenuTests : IDisposable
 	[Fact]
 	public void SkillCodexPagesThroughTheSkillsAndCloses()
 	{
-		Open();
+		Boot.Start();
 		Data.setNewCollect(7);
-		Click("skillButton");
+		Boot.Click("skillButton");
 		Func<string, GameObject> codex = p => Boot.Find("SkillListPanel(Clone)").transform.Find(p).gameObject;
 		int count = Singleton<SkillManager>.Instance.m_skillContent.Count, pages = (count + 5) / 6;
 		Assert.Equal("Habilidades (1/" + pages + ")", Text("SkillListPanel(Clone)/title"));
@@ -180,7 +158,7 @@ public class StartMenuTests : IDisposable
 		Assert.Equal("desconhecido", Text("item1/Label_Name"));
 		Assert.Equal("wenhao", Sprite("item1/icon"));
 
-		Click("SkillListPanel(Clone)/right");
+		Boot.Click("SkillListPanel(Clone)/right");
 		Assert.Equal("Habilidades (2/" + pages + ")", Text("SkillListPanel(Clone)/title"));
 		Assert.True(codex("left").activeSelf);
 		// Skill 7 is collected: its entry shows its name and icon.
@@ -190,16 +168,16 @@ public class StartMenuTests : IDisposable
 		Assert.Equal("skill_7", Sprite("item1/icon"));
 
 		for (int i = 2; i < pages; i++)
-			Click("SkillListPanel(Clone)/right");
+			Boot.Click("SkillListPanel(Clone)/right");
 		Assert.Equal("Habilidades (" + pages + "/" + pages + ")", Text("SkillListPanel(Clone)/title"));
 		Assert.False(codex("right").activeSelf);
 		// Slots past the last skill are hidden.
 		Assert.Equal(count % 6 == 0, codex("list/item6").activeSelf);
-		Click("SkillListPanel(Clone)/left");
+		Boot.Click("SkillListPanel(Clone)/left");
 		Assert.True(codex("right").activeSelf);
 		Assert.True(codex("list/item6").activeSelf);
 
-		Click("SkillListPanel(Clone)/close");
+		Boot.Click("SkillListPanel(Clone)/close");
 		Assert.Null(Boot.Find("SkillListPanel(Clone)"));
 		Assert.NotNull(Boot.Find("LoginPanel(Clone)"));
 	}
@@ -207,13 +185,13 @@ public class StartMenuTests : IDisposable
 	[Fact]
 	public void SkinChoiceTakesOnlyUnlockedSkinsSavesItAndClearsTheRedDot()
 	{
-		Open();
+		Boot.Start();
 		// A game over that beat 10 enemies offline unlocks skin 2 and lights the red dot.
 		Singleton<ConditionManager>.Instance.offLineBeatNum = 10;
 		Singleton<ConditionManager>.Instance.checkSkinIsUnlock();
-		Open(keepPrefs: true);
+		Boot.Start(keepPrefs: true);
 		Assert.True(Go("role/chooseSkinButton/redot").activeSelf);
-		Click("chooseSkinButton");
+		Boot.Click("chooseSkinButton");
 		Assert.False(Go("role/chooseSkinButton/redot").activeSelf);
 		Assert.False(Data.getIsNewSkinUnlock());
 		Transform grid = Boot.Find("ChooseSkinPanel(Clone)").transform.Find("grid");
@@ -225,17 +203,17 @@ public class StartMenuTests : IDisposable
 		Assert.False(grid.Find("3/chooseButton").gameObject.activeSelf);
 		Assert.True(grid.Find("3/des").gameObject.activeSelf);
 
-		Click("2/chooseButton");
+		Boot.Click("2/chooseButton");
 		Assert.Equal(2, Data.getSkinId());
 		Assert.Equal("chooseSkinPanel_yellowbg", grid.Find("2/bg").GetComponent<UISprite>().spriteName);
 		Assert.Equal("chooseSkinPanel_bluebg", grid.Find("1/bg").GetComponent<UISprite>().spriteName);
 		Assert.True(grid.Find("1/chooseButton").gameObject.activeSelf);
-		Click("ChooseSkinPanel(Clone)/close");
+		Boot.Click("ChooseSkinPanel(Clone)/close");
 		Assert.Null(Boot.Find("ChooseSkinPanel(Clone)"));
 
-		Open(keepPrefs: true);
+		Boot.Start(keepPrefs: true);
 		Assert.False(Go("role/chooseSkinButton/redot").activeSelf);
-		Click("chooseSkinButton");
+		Boot.Click("chooseSkinButton");
 		grid = Boot.Find("ChooseSkinPanel(Clone)").transform.Find("grid");
 		Assert.NotNull(grid.Find("2/checkWhite"));
 	}
@@ -243,12 +221,12 @@ public class StartMenuTests : IDisposable
 	[Fact]
 	public void SoundButtonFlipsItsSpriteAndTheSavedSetting()
 	{
-		Open();
+		Boot.Start();
 		Assert.Equal("voice_on", Sprite("sound/soundButton"));
-		Click("sound/soundButton");
+		Boot.Click("sound/soundButton");
 		Assert.Equal("voice_off", Sprite("sound/soundButton"));
 		Assert.Equal(0, PlayerPrefs.GetInt("sound", 1));
-		Click("sound/soundButton");
+		Boot.Click("sound/soundButton");
 		Assert.Equal("voice_on", Sprite("sound/soundButton"));
 		Assert.Equal(1, PlayerPrefs.GetInt("sound", 0));
 	}
@@ -256,11 +234,11 @@ public class StartMenuTests : IDisposable
 	[Fact]
 	public void RateButtonOpensTheStorePage()
 	{
-		Open();
+		Boot.Start();
 		TextWriter stdout = Console.Out;
 		StringWriter captured = new StringWriter();
 		Console.SetOut(captured);
-		try { Click("rateButton"); }
+		try { Boot.Click("rateButton"); }
 		finally { Console.SetOut(stdout); }
 		Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.renmeza.arrowio", captured.ToString());
 	}
@@ -268,8 +246,8 @@ public class StartMenuTests : IDisposable
 	[Fact]
 	public void StartWithAnEmptyNicknameShowsATipAndStaysInTheMenu()
 	{
-		Open();
-		Click("startButton");
+		Boot.Start();
+		Boot.Click("startButton");
 		GameObject tip = Boot.Find("tips1(Clone)");
 		Assert.Equal("digite seu apelido", tip.GetComponent<UILabel>().text);
 		Assert.Equal(Singleton<GameValues>.Instance.UITipsPanel.transform, tip.transform.parent);
