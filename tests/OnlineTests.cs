@@ -39,6 +39,8 @@ public class OnlineTests : IDisposable
 		Boot.Find("inputItem").GetComponent<UIInput>().value = nick;
 		Boot.Click("startButton");
 		Assert.True(Boot.Until(() => Net.gameState == GameState.E_Game_In_Game && Player && Net.myHero != null, 5), "no match");
+		// The match start clears the food built from the pairing reply; the snapshots build it again.
+		Assert.True(Boot.Until(() => Net.herosList.objs.All(o => Food(o) != null), 3), "no food");
 		if (choose)
 			Choose(0, (int)ESkillType.Ability_AddDistance1);
 	}
@@ -51,6 +53,7 @@ public class OnlineTests : IDisposable
 			NetDll.u2_popRecvTask(NetConfig.SocketName);
 	}
 
+	static Transform Food(Obj o) { return (o.type == 1 ? Game.ExpObjects : Game.HPObjects).transform.Find(o.id.ToString()); }
 	static GameObject Enemy(long eid) { return Singleton<EnemyManager>.Instance.getEnemyByEntityId(eid); }
 	static float Hp(GameObject go) { return Of<HPController>(go).HP; }
 
@@ -67,7 +70,7 @@ public class OnlineTests : IDisposable
 		Assert.Contains(first.heros, h => h.nickName.StartsWith("bot"));
 		foreach (Obj o in first.objs)
 		{
-			Transform food = (o.type == 1 ? Game.ExpObjects : Game.HPObjects).transform.Find(o.id.ToString());
+			Transform food = Food(o);
 			Assert.Equal(new Vector2(o.x, o.y), new Vector2(food.position.x, food.position.z));
 		}
 		Assert.True(first.objs.Count > 0);
