@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -40,7 +41,8 @@ public class OnlineTests : IDisposable
 		Boot.Click("startButton");
 		Assert.True(Boot.Until(() => Net.gameState == GameState.E_Game_In_Game && Player && Net.myHero != null, 5), "no match");
 		// The match start clears the food built from the pairing reply; the snapshots build it again.
-		Assert.True(Boot.Until(() => Net.herosList.objs.All(o => Food(o) != null), 3), "no food");
+		// Food the player spawned on may be mid-way through being eaten, so it is left out.
+		Assert.True(Boot.Until(() => Away(Net.herosList.objs).All(o => Food(o) != null), 3), "no food");
 		if (choose)
 			Choose(0, (int)ESkillType.Ability_AddDistance1);
 	}
@@ -53,6 +55,10 @@ public class OnlineTests : IDisposable
 			NetDll.u2_popRecvTask(NetConfig.SocketName);
 	}
 
+	static IEnumerable<Obj> Away(List<Obj> objs)
+	{
+		return objs.Where(o => Vector3.Distance(new Vector3(o.x, Player.transform.position.y, o.y), Player.transform.position) > 2);
+	}
 	static Transform Food(Obj o) { return (o.type == 1 ? Game.ExpObjects : Game.HPObjects).transform.Find(o.id.ToString()); }
 	static GameObject Enemy(long eid) { return Singleton<EnemyManager>.Instance.getEnemyByEntityId(eid); }
 	static float Hp(GameObject go) { return Of<HPController>(go).HP; }
@@ -68,7 +74,7 @@ public class OnlineTests : IDisposable
 		foreach (SocketHeroData h in first.heros.Where(h => h.entityId != Net.entityId && h.hp > 0))
 			Assert.NotNull(Enemy(h.entityId));
 		Assert.Contains(first.heros, h => h.nickName.StartsWith("bot"));
-		foreach (Obj o in first.objs)
+		foreach (Obj o in Away(first.objs))
 		{
 			Transform food = Food(o);
 			Assert.Equal(new Vector2(o.x, o.y), new Vector2(food.position.x, food.position.z));
@@ -102,8 +108,9 @@ public class OnlineTests : IDisposable
 	public void EatingAndDamageAreSentAndTheirResultsComeBack()
 	{
 		Online("Robin", true);
-		Game.ExpObjects.transform.GetChild(0).position = Player.transform.position;
-		Assert.True(Boot.Until(() => Net.myHero.exp == 2, 3), "the eaten orb's experience");
+		float exp = Net.myHero.exp;
+		Food(Away(Net.herosList.objs).First(o => o.type == 1)).position = Player.transform.position;
+		Assert.True(Boot.Until(() => Net.myHero.exp == exp + 2, 3), "the eaten orb's experience");
 		GameObject bot = Singleton<EnemyManager>.Instance.getAllEnemys().First(e => e.name.StartsWith("bot") && Hp(e) > 0);
 		Player.transform.position = bot.transform.position - new Vector3(3, 0, 0);
 		Push(Game.arrowJoy, 1, 0, 5);
@@ -118,7 +125,8 @@ public class OnlineTests : IDisposable
 		Assert.True(Boot.Until(() =>
 		{
 			ranking = Peer.Post(new { type = NetConfig.RankingKey, roomId = 1 }).AsArray();
-			return Enumerable.Range(0, 5).All(i => Row(i + 1)[1] == WebUtility.UrlDecode((string)ranking[i]["nick"]) && Row(i + 1)[2] == ranking[i]["score"].ToString());
+			// the rows show once the first ranking reply is in
+			return Enumerable.Range(0, 5).All(i => Boot.Find("rank" + (i + 1)) && Row(i + 1)[1] == WebUtility.UrlDecode((string)ranking[i]["nick"]) && Row(i + 1)[2] == ranking[i]["score"].ToString());
 		}, 3));
 		Assert.Equal("Robin", Row(6)[1]);
 	}
