@@ -79,6 +79,12 @@ public class StartMenuTests
 		Assert.Equal("Dark Arena", Text("Container/title/arena_name"));
 		Assert.Contains("7[-][575454]/300", Text("Container/lockobj/lock_con"));
 		Assert.False(Go("Container/buttonRight").activeSelf);
+		// A locked arena offers no start.
+		Input.value = "Bob";
+		Boot.Click("startButton");
+		Boot.Click("offlineButton");
+		Assert.NotNull(Boot.Find("LoginPanel(Clone)"));
+		Assert.Equal(GameState.E_Game_In_Start, Singleton<TempNetData>.Instance.gameState);
 
 		Boot.Click("Container/buttonLeft");
 		Assert.Equal("Full Fire Arena", Text("Container/title/arena_name"));
@@ -86,6 +92,12 @@ public class StartMenuTests
 		// The arena last shown is the one the next start opens on.
 		Boot.Start(keepPrefs: true);
 		Assert.Equal("Full Fire Arena", Text("Container/title/arena_name"));
+		Boot.Click("Container/buttonLeft");
+		Boot.Click("Container/buttonLeft");
+		Assert.Equal("Novice Arena", Text("Container/title/arena_name"));
+		Input.value = "Bob";
+		Boot.Click("offlineButton");
+		Assert.Null(Boot.Find("LoginPanel(Clone)"));
 	}
 
 	[Fact]
