@@ -11,7 +11,7 @@ using Xunit;
 /// <summary>Starts the game the way the host does: a clean engine, then the start scene.</summary>
 static class Boot
 {
-	public static void Start(bool keepPrefs = false)
+	public static void Start(bool keepPrefs = false, int seed = 1)
 	{
 		Environment.SetEnvironmentVariable("GAME_PREFS", Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Environment.ProcessId + ".json"));
 		EngineHost.Reset();
@@ -19,7 +19,7 @@ static class Boot
 		UIManager.m_stack.Clear();
 		if (!keepPrefs)
 			PlayerPrefs.DeleteAll();
-		UnityEngine.Random.InitState(1);
+		UnityEngine.Random.InitState(seed);
 		SceneManager.LoadScene("Game");
 		EngineHost.RunFrames(2);
 	}

@@ -9,9 +9,9 @@ static class MatchBoot
 	public static GameObject Player { get { return Game.player; } }
 
 	/// <summary>The start menu, a nickname typed, "offline" clicked; past the tutorial unless firstGame.</summary>
-	public static void Offline(bool firstGame = false)
+	public static void Offline(bool firstGame = false, int seed = 1)
 	{
-		Boot.Start();
+		Boot.Start(seed: seed);
 		if (!firstGame)
 			Singleton<UserDataManager>.Instance.setIsFirstGame();
 		Boot.Find("inputItem").GetComponent<UIInput>().value = "Bob";

@@ -8,7 +8,8 @@ public class MatchTests
 	[Fact]
 	public void FirstGameTutorialEndsInAMatch()
 	{
-		Offline(firstGame: true);
+		// Over this seed a bot's shot ended the tutorial when the bots stood outside GameUI.
+		Offline(firstGame: true, seed: 16);
 		Assert.True(Game.GuideUI.activeSelf);
 		Assert.False(Game.GameUI.activeSelf);
 		Assert.False(Game.arrowJoy.activeSelf);
@@ -24,11 +25,18 @@ public class MatchTests
 		GameObject dummy = Singleton<AIManager>.Instance.m_AIList.Last();
 		Assert.Equal(Game.GuideUI.transform, dummy.transform.parent);
 		Assert.Equal(25f, Of<HPController>(dummy).HP);
+		// No shot, no end.
+		EngineHost.RunFrames(500);
+		Assert.True(Game.GuideUI.activeSelf);
 		Push(Game.arrowJoy, 1, 0, 5);
 		EngineHost.RunFrames(40);
 		Assert.True(Of<PlayerEvent>(dummy).getIsDead());
 		Assert.True(Boot.Find("label2(Clone)").transform.Find("gou").gameObject.activeSelf);
 		EngineHost.RunFrames(80);
+		// One match: its player stays.
+		GameObject player = Player;
+		EngineHost.RunFrames(150);
+		Assert.Equal(player, Player);
 		// The end: the guide is gone, the flag saved and a match running with its own player and 8 bots.
 		Assert.False(Singleton<UserDataManager>.Instance.getIsFirstGame());
 		Assert.False(Game.GuideUI.activeSelf);
