@@ -55,7 +55,7 @@ static class Program
 					case "pause": EngineHost.ApplicationPause(true); break;
 					case "resume": EngineHost.ApplicationPause(false); break;
 					case "show": Show(); break;
-					case "quit": return;
+					case "quit": EngineHost.ApplicationQuit(); return;
 					default: Console.WriteLine("unknown command " + a[0]); break;
 				}
 			}
@@ -64,6 +64,7 @@ static class Program
 				Console.WriteLine("bad command: " + line);
 			}
 		}
+		EngineHost.ApplicationQuit();
 	}
 
 	static EasyJoystick Stick(string which)

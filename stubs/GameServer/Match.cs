@@ -120,9 +120,8 @@ public class Match
 		if (learn > 0 && !h.Skills.Contains(learn))
 			h.Skills.Add(learn);
 		int eatType = (int)m["eatType"];
-		if (eatType != 0)
+		if (eatType != 0 && Food.Remove((int)m["eatId"]))
 		{
-			Food.Remove((int)m["eatId"]);
 			if (eatType == 1)
 			{
 				h.Exp += 2;

@@ -72,6 +72,12 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in Runtime.behaviours.ToArray())
 				if (!mb.destroyed && mb.onEnabled) Runtime.Call(mb, "OnApplicationPause", paused, true);
 		}
+
+		public static void ApplicationQuit()
+		{
+			foreach (MonoBehaviour mb in Runtime.behaviours.ToArray())
+				if (!mb.destroyed && mb.onEnabled) Runtime.Call(mb, "OnApplicationQuit", null, false);
+		}
 	}
 
 	internal static class Runtime
