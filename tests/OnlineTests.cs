@@ -62,6 +62,11 @@ public class OnlineTests : IDisposable
 	static Transform Food(Obj o) { return (o.type == 1 ? Game.ExpObjects : Game.HPObjects).transform.Find(o.id.ToString()); }
 	static GameObject Enemy(long eid) { return Singleton<EnemyManager>.Instance.getEnemyByEntityId(eid); }
 	static float Hp(GameObject go) { return Of<HPController>(go).HP; }
+	/// <summary>Whether a shot from a to b passes no hero but the target (heroes of earlier tests stay in the room for a while).</summary>
+	static bool Clear(Vector3 a, Vector3 b, long target)
+	{
+		return Singleton<EnemyManager>.Instance.getAllEnemys().All(e => Of<EnemyMove>(e).entityId == target || Vector3.Distance(e.transform.position, (a + b) / 2) > Vector3.Distance(a, b) / 2 + 1.5f);
+	}
 
 	[Fact]
 	public void OnlineButtonEntersTheServersMatch()
@@ -108,11 +113,16 @@ public class OnlineTests : IDisposable
 	public void EatingAndDamageAreSentAndTheirResultsComeBack()
 	{
 		Online("Robin", true);
+		// Orbs under the spawn point are eaten at once; the experience is read once the server has counted them.
+		Vector3 p = Player.transform.position;
+		int under = Net.herosList.objs.Count(o => o.type == 1 && Mathf.Abs(o.x - p.x) < 0.8f && Mathf.Abs(o.y - p.z) < 0.8f);
+		Assert.True(Boot.Until(() => Net.myHero.exp == 2 * under, 3), "the orbs under the spawn point");
 		float exp = Net.myHero.exp;
 		Food(Away(Net.herosList.objs).First(o => o.type == 1)).position = Player.transform.position;
 		Assert.True(Boot.Until(() => Net.myHero.exp == exp + 2, 3), "the eaten orb's experience");
-		GameObject bot = Singleton<EnemyManager>.Instance.getAllEnemys().First(e => e.name.StartsWith("bot") && Hp(e) > 0);
-		Player.transform.position = bot.transform.position - new Vector3(3, 0, 0);
+		Vector3 shot = new Vector3(3, 0, 0);
+		GameObject bot = Singleton<EnemyManager>.Instance.getAllEnemys().First(e => e.name.StartsWith("bot") && Hp(e) > 0 && Clear(e.transform.position - shot, e.transform.position, Of<EnemyMove>(e).entityId));
+		Player.transform.position = bot.transform.position - shot;
 		Push(Game.arrowJoy, 1, 0, 5);
 		Assert.True(Boot.Until(() => Hp(bot) < 125, 3), "the shot bot's HP from the server");
 	}
@@ -186,7 +196,8 @@ public class OnlineTests : IDisposable
 		Online("Robin", true);
 		using (Peer marian = new Peer("Marian"))
 		{
-			Vector3 at = Player.transform.position + new Vector3(Player.transform.position.x > 0 ? -4 : 4, 0, 0);
+			Vector3 p = Player.transform.position;
+			Vector3 at = new[] { p.x > 0 ? -4 : 4, p.x > 0 ? 4 : -4 }.Select(dx => p + new Vector3(dx, 0, 0)).First(a => Mathf.Abs(a.x) < 28 && Clear(p, a, marian.Eid));
 			marian.Up((int)(at.x * 100), (int)(at.z * 100));
 			Assert.True(Boot.Until(() => Enemy(marian.Eid) && (Enemy(marian.Eid).transform.position - at).magnitude < 0.5f, 3), "Marian seen where she went");
 			Assert.True(Boot.Until(() => marian.Sees(Net.entityId, "Robin"), 3), "Robin seen by Marian");
