@@ -196,8 +196,11 @@ public class OnlineTests : IDisposable
 		Online("Robin", true);
 		using (Peer marian = new Peer("Marian"))
 		{
-			Vector3 p = Player.transform.position;
-			Vector3 at = new[] { p.x > 0 ? -4 : 4, p.x > 0 ? 4 : -4 }.Select(dx => p + new Vector3(dx, 0, 0)).First(a => Mathf.Abs(a.x) < 28 && Clear(p, a, marian.Eid));
+			// Robin stands where his shot at Marian passes no other hero.
+			Vector3 shot = new Vector3(4, 0, 0);
+			Player.transform.position = Enumerable.Range(0, 81).Select(i => new Vector3(i % 9 * 5 - 20, Player.transform.position.y, i / 9 * 5 - 20))
+				.First(q => Clear(q, q + shot, marian.Eid));
+			Vector3 at = Player.transform.position + shot;
 			marian.Up((int)(at.x * 100), (int)(at.z * 100));
 			Assert.True(Boot.Until(() => Enemy(marian.Eid) && (Enemy(marian.Eid).transform.position - at).magnitude < 0.5f, 3), "Marian seen where she went");
 			Assert.True(Boot.Until(() => marian.Sees(Net.entityId, "Robin"), 3), "Robin seen by Marian");
@@ -205,7 +208,7 @@ public class OnlineTests : IDisposable
 			Assert.True(Boot.Until(() => Hp(Player) == 95, 3), "Marian's damage taken");
 			// a hero that has just come in can't be hurt for 5 s
 			Assert.True(Boot.Until(() => !Of<PlayerEvent>(Enemy(marian.Eid)).getIsWudi(), 6));
-			Push(Game.arrowJoy, Mathf.Sign(at.x - Player.transform.position.x), 0, 5);
+			Push(Game.arrowJoy, 1, 0, 5);
 			Assert.True(Boot.Until(() => marian.Hp() < 125, 3), "Robin's damage taken");
 		}
 	}
