@@ -67,16 +67,14 @@ namespace UnityEngine
 		public static void RunFrames(int n) { for (int i = 0; i < n; i++) Runtime.Frame(); }
 		public static List<GameObject> AllObjects() => Runtime.objects.FindAll(go => !go.destroyed);
 
-		public static void ApplicationPause(bool paused)
-		{
-			foreach (MonoBehaviour mb in Runtime.behaviours.ToArray())
-				if (!mb.destroyed && mb.onEnabled) Runtime.Call(mb, "OnApplicationPause", paused, true);
-		}
+		public static void ApplicationPause(bool paused) => Broadcast("OnApplicationPause", paused, true);
+		public static void ApplicationQuit() => Broadcast("OnApplicationQuit", null, false);
 
-		public static void ApplicationQuit()
+		// An application message goes to every live, enabled behaviour.
+		static void Broadcast(string message, object arg, bool hasArg)
 		{
 			foreach (MonoBehaviour mb in Runtime.behaviours.ToArray())
-				if (!mb.destroyed && mb.onEnabled) Runtime.Call(mb, "OnApplicationQuit", null, false);
+				if (!mb.destroyed && mb.onEnabled) Runtime.Call(mb, message, arg, hasArg);
 		}
 	}
 
