@@ -156,11 +156,12 @@ public class ArrowController : MonoBehaviour{
                 transform.localRotation = Quaternion.Euler(new Vector3(transform.eulerAngles.x, 
                     360- (a-2*b), 
                     transform.eulerAngles.z));
-                // Each bounce scales the remaining range by value1 of current skill 16, and the
-                // distance count restarts from zero. Bounces therefore compound: with value1 =
-                // 0.5, a range of 10 becomes 5 and then 2.5.
+                // Each bounce uses up one count, scales the remaining range by value1 of current
+                // skill 16, and the distance count restarts from zero. Bounces therefore compound:
+                // with value1 = 0.5, a range of 10 becomes 5 and then 2.5.
                 distance *= parentPlayer.GetComponent<SkillController>().m_currentSkillList[16].value1;
                 currentDistance = 0;
+                reboundCount--;
             }
             // 其他
             else{
@@ -365,8 +366,8 @@ public class ArrowController : MonoBehaviour{
         if( arrowType == ESkillType.Change_Radial){
             return false;
         }
-        // Each successful wall bounce depends on reboundCount being positive. This check does not
-        // consume a count.
+        // Each successful wall bounce depends on reboundCount being positive. The bounce itself
+        // consumes a count.
         if( reboundCount <= 0){
             return false;
         }
@@ -404,8 +405,7 @@ public class ArrowController : MonoBehaviour{
         return true;
     }
     private void onHitWall(){
-        // This checks the owner's current weapon type, not this shot's own type.
-        if( m_playerEvent.arrowType == ESkillType.Change_Boomerang){
+        if( arrowType == ESkillType.Change_Boomerang){
             parentPlayer.GetComponent<ArrowEvent>().enabled();
         }
         TweenAlpha tweenAlpha = getTweenAlpha();

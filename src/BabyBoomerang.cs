@@ -196,11 +196,12 @@ public class BabyBoomerang : BabyBase
 
 	void onFinish2()
 	{
-		// In auto mode a 0.5 s Move state follows each throw before MoveEnd allows the next one.
+		// In auto mode a Move state of the shoot interval follows each throw before MoveEnd allows
+		// the next one.
 		if (autoShooter)
 		{
 			state = EBabyBoomerangState.Move;
-			Invoke("setstate", 0.5f);
+			Invoke("setstate", boomUpdateTime);
 		}
 		else
 		{

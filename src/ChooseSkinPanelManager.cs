@@ -53,7 +53,7 @@ public class ChooseSkinPanelManager : MonoBehaviour {
 				//技能标题
 				Transform skill_title = skills.FindChild("skill_title");
 				if(skill_title){
-					skill_title.gameObject.GetComponent<UILabel>().text = Singleton<LanguageManager>.Instance.getLanguageByTID("role");
+					skill_title.gameObject.GetComponent<UILabel>().text = Singleton<LanguageManager>.Instance.getLanguageByTID("skill");
 				}
 				//技能图标
 				if(dicSkill != null){

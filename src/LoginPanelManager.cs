@@ -171,7 +171,7 @@ public class LoginPanelManager : MonoBehaviour {
 			skinLabel.text = Singleton<LanguageManager>.Instance.getLanguageByTID("role");
 		}
 		if (howtoUnlockLabel.isVisible) {
-			howtoUnlockLabel.text = "Como desbloquear";
+			howtoUnlockLabel.text = Singleton<LanguageManager>.Instance.getLanguageByTID("login_howtounlock");
 		}
 		// The unlock hint is rebuilt only while the lock overlay is on screen.
 		if(lockobj.activeSelf)

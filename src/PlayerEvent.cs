@@ -401,6 +401,7 @@ public class PlayerEvent : MonoBehaviour {
         }
 
 
+        m_arrowEvent.setScaleRatio(scale);
         Transform hp = transform.Find("HP");
         if (hp != null)
         {
@@ -417,7 +418,6 @@ public class PlayerEvent : MonoBehaviour {
                                               , _name.localPosition.z);
         }
 
-        m_arrowEvent.setScaleRatio(scale);
         // The colliders grow with the body so hits and wall contacts match the drawn size.
         GetComponent<BoxCollider>().size = boxSize * scale;
         transform.Find("box_blankground").GetComponent<BoxCollider>().size = box1Size * scale;
@@ -616,8 +616,9 @@ public class PlayerEvent : MonoBehaviour {
 
 			Singleton<AudioManager>.Instance.playSound("run"+num.ToString(),transform,0.5f);
             
-            // Run sounds are rate-limited to one per 0.3 s.
-            Invoke("playRunSoundOver", 0.3f);
+            // Run sounds are rate-limited to one per second for the local player, one per 0.3 s
+            // for the others.
+            Invoke("playRunSoundOver", delay);
         }
     }
     private void playRunSoundOver()
@@ -1415,9 +1416,8 @@ public class PlayerEvent : MonoBehaviour {
 	//持盾
 	public void getShield(long startTime = 0)
 	{
-		// The stored start time is only overwritten once it is already nonzero. From zero it stays
-		// zero here.
-		if (shieldStartTime != 0) {
+		// The first nonzero start time is kept, so the ring keeps one shared phase.
+		if (shieldStartTime == 0) {
 			if(startTime != 0){
 				shieldStartTime = startTime;
 			}
@@ -1474,7 +1474,7 @@ public class PlayerEvent : MonoBehaviour {
 	//持标
 	public void getShuriken(long startTime = 0)
 	{
-		if (shurikenStartTime != 0) {
+		if (shurikenStartTime == 0) {
 			if(startTime != 0){
 				shurikenStartTime = startTime;
 			}

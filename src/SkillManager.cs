@@ -217,14 +217,15 @@ public class SkillManager : Singleton<SkillManager>
       Time.timeScale = 1f;
     }
     // -1 marks an empty slot (see resetSkill). The panel is already hidden, but no skill is
-    // granted.
-    if (index == -1) return;
-
-    Singleton<TipsManager>.Instance.showTips(index);
-    Singleton<GameValues>.Instance.m_skillController.switchSkillType(index);
-    // index must be a key of m_SkillList, or the indexer throws.
-    int ContentID = m_SkillList[index].ContentID;
-    Singleton<UserDataManager>.Instance.setNewCollect(ContentID);
+    // granted; a queued spin still runs.
+    if (index != -1)
+    {
+      Singleton<TipsManager>.Instance.showTips(index);
+      Singleton<GameValues>.Instance.m_skillController.switchSkillType(index);
+      // index must be a key of m_SkillList, or the indexer throws.
+      int ContentID = m_SkillList[index].ContentID;
+      Singleton<UserDataManager>.Instance.setNewCollect(ContentID);
+    }
     for (int i = 0; i < 3; i++)
     {
       // Clearing these makes the press handlers ignore input until the next FindMatch.

@@ -33,8 +33,10 @@ public class SkillPanelManager : MonoBehaviour {
 
 		init ();
 		showCurrentPage ();
-		// The first page has nothing before it, so the left arrow starts hidden.
+		// The first page has nothing before it, so the left arrow starts hidden, and the right one
+		// too when it is also the last page.
 		left.SetActive (false);
+		right.SetActive (pageNumber > 1);
 		panel.depth = 102;
 
 		UmengUtils.m_builder.SendMessageByID (GAEventType.SKILLOPEN);

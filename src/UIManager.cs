@@ -135,6 +135,7 @@ public class UIManager : MonoBehaviour {
 				return ;
 			}
 			GameObject.Destroy(loadObject);
+			loadObject = null;
 		}
 	}
 }
