@@ -308,12 +308,12 @@ public class ArrowController : MonoBehaviour{
             else{
                 // 我是攻击者
                 if( parentPlayer == null && other.GetComponent<PlayerEvent>().playerType == EPlayerType.ePlayer){
-                    if( !m_playerEvent.getIsWudi()){
+                    if( !other.GetComponent<PlayerEvent>().getIsWudi()){
                         Singleton<TempNetData>.Instance.myHurt = -realHit;
                     }
                 }
                 // 我是挨打者
-                else if( m_playerEvent.playerType == EPlayerType.ePlayer && !other.GetComponent<PlayerEvent>().getIsWudi()){
+                else if( m_playerEvent && m_playerEvent.playerType == EPlayerType.ePlayer && !other.GetComponent<PlayerEvent>().getIsWudi()){
                     // The local player's shot adds self-damage from reflection minus life steal to
                     // myHurt, adds the enemy's loss to enemyHurt, and records which entity was
                     // hit.
@@ -334,7 +334,7 @@ public class ArrowController : MonoBehaviour{
         // 播放音效
         int index = Random.Range(1,4);
         // 自己打到别人
-        if( m_playerEvent.playerType == EPlayerType.ePlayer){
+        if( m_playerEvent && m_playerEvent.playerType == EPlayerType.ePlayer){
             // A hit by the local player plays louder than one between other players.
             Singleton<AudioManager>.Instance.playSound("hitother"+index,other.transform,5);
         }else{
@@ -346,7 +346,7 @@ public class ArrowController : MonoBehaviour{
             other.transform.GetComponent<PlayerEvent>().CritAnimation();
         }
         // 相机震动
-        if( m_playerEvent.playerType == EPlayerType.ePlayer || other.GetComponent<PlayerEvent>().playerType == EPlayerType.ePlayer){
+        if( (m_playerEvent && m_playerEvent.playerType == EPlayerType.ePlayer) || other.GetComponent<PlayerEvent>().playerType == EPlayerType.ePlayer){
             Singleton<GameValues>.Instance.cameraShakeAni.Play("CamShake");
         }
 
@@ -615,7 +615,7 @@ public class ArrowController : MonoBehaviour{
                     if( trackState == ETrackState.Yes){
                         // Homing only steers while the arrow is within 30 degrees of the heading
                         // it had when it locked on, so it cannot turn back around.
-                        if( Mathf.Abs(transform.eulerAngles.y - angleFirst) < trackMaxAngle){
+                        if( Mathf.Abs(Mathf.DeltaAngle(transform.eulerAngles.y, angleFirst)) < trackMaxAngle){
                             float angle = getAngle(target.localPosition.x - transform.localPosition.x, target.localPosition.z - transform.localPosition.z);
                             Vector3 eulerAngles = new Vector3(90,angle,0);
                             transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.Euler(eulerAngles), 5*Time.deltaTime);
@@ -864,8 +864,8 @@ public class ArrowController : MonoBehaviour{
         m_arrowEvent = parentPlayer.GetComponent<ArrowEvent>();
         m_skillCtrl = parentPlayer.GetComponent<SkillController>();
         isBaby = _isBaby;
-        // scaleInit is taken before arrowScale is applied. The scale modes therefore reset size to
-        // the unscaled base, and the arrowScale multiplier is lost once they run.
+        // scaleInit is taken before arrowScale is applied; the scale modes multiply it by
+        // arrowScale again.
         scaleInit = transform.localScale;
         // Child shots keep the type and trajectory already set on them; only the owner's stats
         // below are copied.
@@ -1083,14 +1083,14 @@ public class ArrowController : MonoBehaviour{
             // giving 2.12x. Late in the flight the value is clamped to at least 1x.
             float a = Mathf.Cos(currentDistance/distance*Mathf.PI/2);
             float b = Mathf.Max(3.0f * a,1.0f);
-            transform.localScale = scaleInit*b;
+            transform.localScale = scaleInit*arrowScale*b;
             break;
         case ESkillType.Scale_Small2Big:
             // Grows from 1x at launch to 2x at full distance. The 1x floor holds the size until
             // sin reaches 0.5, which happens at one third of the range.
             float c = Mathf.Sin(currentDistance/distance*Mathf.PI/2);
             float d = Mathf.Max(2.0f * c,1f);
-            transform.localScale = scaleInit*d;
+            transform.localScale = scaleInit*arrowScale*d;
             break;
         case ESkillType.Scale_Random:
             // Scale_Random works in thirds of the range: it shrinks from 3x to 1x, grows from 1x
@@ -1098,15 +1098,15 @@ public class ArrowController : MonoBehaviour{
             // by zero here.
             if( currentDistance < distance/3.0f){
                 float e = Mathf.Max(3.0f*(distance/3.0f-currentDistance)/(distance/3.0f),1.0f);
-                transform.localScale = scaleInit*e;
+                transform.localScale = scaleInit*arrowScale*e;
             }else if( currentDistance < distance*2.0f/3.0f){
                 // This line has no floor: the value runs from 1 at one third of the range to 3 at
                 // two thirds.
                 float f = Mathf.Max(2.0f*(currentDistance - distance/3.0f)/(distance/3.0f))+1.0f;
-                transform.localScale = scaleInit*f;
+                transform.localScale = scaleInit*arrowScale*f;
             }else if( currentDistance <= distance){
                 float g = Mathf.Max(3.0f*(distance - currentDistance)/(distance/3.0f),1.0f);
-                transform.localScale = scaleInit*g;
+                transform.localScale = scaleInit*arrowScale*g;
             }
             break;
         }
@@ -1240,9 +1240,8 @@ public class ArrowController : MonoBehaviour{
             float curDis = Vector3.Distance(transform.localPosition, targetPosition);
             if( curDis < dis){
                 float angle = getAngle(tmp.transform.localPosition.x - transform.localPosition.x, tmp.transform.localPosition.z - transform.localPosition.z);
-                // This compares raw headings and does not wrap them, so it relies on both values
-                // being in the same 0..360 range.
-                if( Mathf.Abs(transform.eulerAngles.y - angle) < trackMaxAngle){
+                // The heading difference is wrapped, so 359 and 5 are 6 degrees apart.
+                if( Mathf.Abs(Mathf.DeltaAngle(transform.eulerAngles.y, angle)) < trackMaxAngle){
                     target = tmp.transform;
 					angleFirst = transform.eulerAngles.y;
                     trackState = ETrackState.Yes;

@@ -87,6 +87,8 @@ public class ArrowEvent : MonoBehaviour
 
     public string handPath = "prefab/arrowhand/arrow";
 
+    bool started = false;
+
 	// Use this for initialization
 	void Start ()
     {
@@ -96,6 +98,7 @@ public class ArrowEvent : MonoBehaviour
             EasyJoystick.On_JoystickMove += On_JoystickMove;
             EasyJoystick.On_JoystickMoveEnd += On_JoystickMoveEnd;
         }	
+        started = true;
 	}
 
     /// <summary>
@@ -156,6 +159,13 @@ public class ArrowEvent : MonoBehaviour
     void OnEnable()
     {
         m_playerEvent = GetComponent<PlayerEvent>();
+        // Start runs only once, so a re-enabled player takes back the handlers OnDisable removed.
+        if (started && m_playerEvent.playerType == EPlayerType.ePlayer)
+        {
+            EasyJoystick.On_JoystickMoveStart += On_JoystickMoveStart;
+            EasyJoystick.On_JoystickMove += On_JoystickMove;
+            EasyJoystick.On_JoystickMoveEnd += On_JoystickMoveEnd;
+        }
     }
 
     /// <summary>
@@ -268,7 +278,8 @@ public class ArrowEvent : MonoBehaviour
             {
                 // detailMelee returns false only for the sickle. Only that swing starts the
                 // hitInter cooldown; the light saber cools down through its own state machine.
-                if (!detailMelee())
+                // No swing starts while the cooldown lasts.
+                if (state != EArrowState.Disable && !detailMelee())
                 {
                     setEnable(false);
                     // The string must match the public method enabled() exactly, because Invoke

@@ -65,7 +65,7 @@ public class ArrowManager : Singleton<ArrowManager>
 	private void downloadJson(long id, long entityId, float x, float y, float hit, int type)
 	{
 		// The owner is the local player when the entity id matches our own; otherwise it is looked
-		// up among enemies, and a missing enemy makes go null and the next line throws.
+		// up among enemies, and a missing enemy leaves the spike without an owner.
 		bool b = (Singleton<TempNetData>.Instance.entityId == entityId);
 		GameObject go;
 		if (!b)
@@ -73,7 +73,7 @@ public class ArrowManager : Singleton<ArrowManager>
 		else
 			go = Singleton<GameValues>.Instance.player;
 
-		Transform parentObj = go.transform;
+		Transform parentObj = go ? go.transform : null;
 		ESkillType speStype = (ESkillType)type;
 
 		// Types other than these three create nothing, so the id stays unlisted and is tried again
@@ -125,6 +125,9 @@ public class ArrowManager : Singleton<ArrowManager>
 	{
 
 		GameObject obj = Singleton<PoolManager>.Instance.getObjectByType(ESkillType.Change_Radial);
+		// As on the cross path, an empty pool records nothing.
+		if (obj == null)
+			return;
 
 		obj.transform.position = new Vector3(x, 1f, y);
 		obj.transform.localScale = Vector3.one * 2;
@@ -152,6 +155,8 @@ public class ArrowManager : Singleton<ArrowManager>
 	private void createRadial1(long id, Transform parentObj, float x, float y, float hit)
 	{
 		GameObject obj = Singleton<PoolManager>.Instance.getObjectByType(ESkillType.Change_Radial);
+		if (obj == null)
+			return;
 
 		obj.transform.position = new Vector3(x, 1f, y);
 		obj.transform.localScale = Vector3.one * 2;

@@ -137,8 +137,9 @@ public class BabyBoomerang : BabyBase
 		if (state == EBabyBoomerangState.MoveEnd || state == EBabyBoomerangState.None)
 		{
 			// A zero last move gives no direction, so nothing is thrown and the state is
-			// unchanged.
-			direction1 = parentPlayer.GetComponent<ArrowEvent>().getLastMove();
+			// unchanged. A remote pet throws along the direction OnNetShoot received.
+			if (m_isPlayer || !Singleton<GameValues>.Instance.OnNet)
+				direction1 = parentPlayer.GetComponent<ArrowEvent>().getLastMove();
 			float _axTo = direction1.x;
 			float _ayTo = direction1.y;
 			float x = 0.0f;
@@ -156,6 +157,8 @@ public class BabyBoomerang : BabyBase
 			// direction1 becomes the full outward offset; onFinish1 subtracts the same offset so
 			// the pet comes back to where it started.
 			direction1 = new Vector2(x, y) * distance;
+			// The angle sent with the shot, as OnNetShoot reads it back.
+			m_angle = Mathf.Atan2(y, x) * Mathf.Rad2Deg;
 
 			TweenPosition tp = GetComponent<TweenPosition>();
 			// Any earlier tween is removed first so two tweens never fight over the position.
@@ -309,8 +312,7 @@ public class BabyBoomerang : BabyBase
 			return;
 		m_shootTime = shootTime;
 
-		// The remote angle is turned into a unit vector, but shoot() replaces it with the owner's
-		// last move.
+		// The remote angle is turned into the unit vector shoot() throws along.
 		direction1 = new Vector2(Mathf.Cos(shootAngle * Mathf.PI / 180.0f), Mathf.Sin(shootAngle * Mathf.PI / 180.0f));
 
 		shoot();

@@ -48,10 +48,10 @@ public class BabyDirectionSame : BabyBase
             return;
         }
         shoot();
-        if (Singleton<GameValues>.Instance.OnNet)
+        // Angle and timestamp are refreshed only when shoot() fired this frame, so no timestamp
+        // is synced without an arrow behind it.
+        if (Singleton<GameValues>.Instance.OnNet && shootCurrentTime == Time.time)
         {
-            // Angle and timestamp are refreshed even when the cooldown stopped shoot(), so the
-            // synced state can carry a new timestamp with no arrow behind it.
             m_angle = parentPlayer.Find("pp").eulerAngles.y;
             m_angleX = Mathf.Cos(m_angle * Mathf.PI / 180);
             m_angleY = Mathf.Sin(m_angle * Mathf.PI / 180);

@@ -135,11 +135,12 @@ public class BabyManager : Singleton<BabyManager>
 
     public void removeBaby(string id)
     {
-        // Removes only from the main map; m_MyBabyList and m_babyId keep the entry.
+        // Removes from the main map and the local-pet map; m_babyId keeps the entry.
         if (m_BabyBaseList.ContainsKey(id))
         {
             m_BabyBaseList.Remove(id);
         }        
+        m_MyBabyList.Remove(id);
     }
     /// <summary>
     /// Returns null when this client owns no pets; otherwise reuses one JsonData array, refilled on

@@ -23,9 +23,9 @@ public class EnemyManager : Singleton<EnemyManager> {
         SkillManager.Instance.reset();
         _player = GameValues.Instance.createPlayerFromNet(tempVec,hero.nickName,hero.skinId);
 
-        // _PlayerMove is set only when the component is added, so a prefab that already carries
-        // PlayerMove leaves it unset.
-        if (_player.GetComponent<PlayerMove>() == null)
+        // A prefab that already carries PlayerMove keeps its own; otherwise one is added.
+        _PlayerMove = _player.GetComponent<PlayerMove>();
+        if (_PlayerMove == null)
         {
             _PlayerMove = _player.AddComponent<PlayerMove>();
             _PlayerMove.check();

@@ -33,6 +33,7 @@ public class ExpAnimation: MonoBehaviour{
     /// </summary>
     public void OverPlay() {
 
+        CancelInvoke("OnSecondFunction");
 		label.gameObject.SetActive(true);
         if (mUIslider == null){
             mUIslider = gameObject.GetComponent<UISlider>();

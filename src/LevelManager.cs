@@ -33,7 +33,10 @@ public class LevelManager :Singleton<LevelManager>
 		// totalCount keeps growing even at the maximum level, at 10 points per experience unit.
 		totalCount += (int)(exp * 10);
 		if (currentLevel >= maxLevel)
+		{
+			Singleton<GameValues>.Instance.m_skillController.totalCount = totalCount;
 			return;
+		}
 		currentExp = currentExp + exp;							    //添加经验
 		// Carries leftover experience into the next level, so one large gain can raise several
 		// levels in one call.
@@ -54,6 +57,8 @@ public class LevelManager :Singleton<LevelManager>
 				ExpBar.value = 1;
 				levelup();
 				nextExp = 1;
+				Singleton<GameValues>.Instance.m_skillController.totalCount = totalCount;
+				Singleton<GameValues>.Instance.m_skillController.level = currentLevel;
 				return;
 			}
 			levelup();

@@ -60,6 +60,8 @@ public class Line : MonoBehaviour
 
         int percent = totalSymbols;
         if (this.idx == 0 || this.idx == 4) percent--;
+        int ra = Singleton<GameValues>.Instance.m_skillController.random();
+        items[i].SetTileType(ra);
       }
     }
     items = list.ToArray();

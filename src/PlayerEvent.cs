@@ -169,6 +169,7 @@ public class PlayerEvent : MonoBehaviour {
 
     private bool isTouchEnd = true;
     private GameObject wudiObj;
+    private bool started = false;
 
 	private float joyX;
 	private float joyY;
@@ -180,11 +181,12 @@ public class PlayerEvent : MonoBehaviour {
         if (playerType == EPlayerType.ePlayer)
         {
             // Only the local player listens to the joysticks. The handlers are removed in
-            // OnDisable and OnDestroy.
+            // OnDisable and OnDestroy, and OnEnable adds them back.
             EasyJoystick.On_JoystickMoveStart += On_JoystickMoveStart;
             EasyJoystick.On_JoystickMove += On_JoystickMove;
             EasyJoystick.On_JoystickMoveEnd += On_JoystickMoveEnd;
         }
+        started = true;
 
         play3DAnimation("stand1");
 
@@ -498,6 +500,12 @@ public class PlayerEvent : MonoBehaviour {
 
 	void OnEnable()
 	{
+		if (started && playerType == EPlayerType.ePlayer)
+		{
+			EasyJoystick.On_JoystickMoveStart += On_JoystickMoveStart;
+			EasyJoystick.On_JoystickMove += On_JoystickMove;
+			EasyJoystick.On_JoystickMoveEnd += On_JoystickMoveEnd;
+		}
 	}
 	void OnDisable()
 	{	
@@ -556,9 +564,9 @@ public class PlayerEvent : MonoBehaviour {
 			setIsMoving(true);
 			show(true);
 
-			float offsetX = transform.localPosition.x - currentPosition.x;
-			float offsetZ = transform.localPosition.z - currentPosition.z;
-			// The facing is measured from the position stored at check(), not from the last frame.
+			// The facing follows this frame's stick direction.
+			float offsetX = joyX;
+			float offsetZ = joyY;
 			lastMoveAngle = 360 - Utils.getAngle(offsetX, offsetZ);
 
 			//create nail

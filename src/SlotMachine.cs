@@ -176,16 +176,17 @@ public class SlotMachine : MonoBehaviour
     for (int i = 0; i < totalLine; i++)
     {
       Transform line = lines[i];
+      int index = i;
       // Reel i rolls 8 + 3i times, 0.1s apart (8, 11, 14), so the reels stop left to right. `line`
-      // is declared inside the loop, so each closure keeps its own reel.
+      // and `index` are declared inside the loop, so each closure keeps its own reel.
       StartCoroutine(RepeatAction(0.1f, 8+i*3, () =>
         {
-                line.SendMessage("RollCells", new SkillIndexClass { index = i, value = true }, SendMessageOptions.DontRequireReceiver);
+                line.SendMessage("RollCells", new SkillIndexClass { index = index, value = true }, SendMessageOptions.DontRequireReceiver);
               }, () =>
         {
         }, () =>
         {
-                line.SendMessage("RollCells", new SkillIndexClass { index = i, value = false }, SendMessageOptions.DontRequireReceiver);
+                line.SendMessage("RollCells", new SkillIndexClass { index = index, value = false }, SendMessageOptions.DontRequireReceiver);
               }));
     }
     // Input is locked for 2s, longer than the slowest reel (about 1.3s), before the results are

@@ -141,11 +141,11 @@ public class TileMapManager : Singleton<TileMapManager>
 
     public Vector2 getXYByPosition(float x, float y)
     {
-        x *= tilewidth;
-        // tilewidth / 2 is integer division. With tilewidth 32 and x = 1: (32 - 16) / 32 + 20 =
-        // 20.5.
+        // The inverse of randomXY, which divides the pixel offset by 100. tilewidth / 2 is integer
+        // division. With tilewidth 32 and x = 0.48: (48 - 16) / 32 + 20 = 21.
+        x *= 100;
         x = (x - tilewidth / 2) / tilewidth + 20;
-        y *= tilewidth;
+        y *= 100;
         y = 20 - (y + tilewidth / 2) / tilewidth;
         return new Vector2(x, y);
     }

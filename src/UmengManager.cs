@@ -11,15 +11,15 @@ public class UmengManager : MonoBehaviour {
 		}
 
 	/// <summary>
-	/// Alternates on each call, pausing first because the flag starts true.
+	/// Reports the state the engine passes: a pause, or a resume.
 	/// </summary>
-	void OnApplicationPause(){
+	void OnApplicationPause(bool pause){
+		isPause = pause;
 		if (isPause) {
 			Umeng.Analytics.onPause();
 		} else {
 			Umeng.Analytics.onResume(Umeng.Analytics.AppKey,Umeng.Analytics.ChannelId);
 		}
-		isPause = !isPause;
 	}
 
 	void OnApplicationQuit(){

@@ -156,11 +156,11 @@ public class Utils
 	/// </summary>
 	/// <returns>The baby identifier2.</returns>
 	/// <param name="id">Identifier.</param>
-	public static int getBabyId2(string id)
+	public static long getBabyId2(string id)
 	{
 		var ids =  id.Split(' ');
-		// Only the first part is parsed, as int; an id beyond int range throws OverflowException.
-		return int.Parse(ids[0]);
+		// Only the first part is parsed, as long, the type getBabyId takes.
+		return long.Parse(ids[0]);
 	}
     
 }

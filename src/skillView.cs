@@ -139,8 +139,9 @@ public class SkillController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Applies every id in the list not yet held as a current skill. A -1 entry is skipped, and an
-	/// empty or null list does nothing.
+	/// Applies every id in the list not yet held as a current skill and never learned before, so a
+	/// change skill displaced since is not applied again. A -1 entry is skipped, and an empty or
+	/// null list does nothing.
 	/// </summary>
 	public void checkNewSkill(List<int> _list)
 	{
@@ -155,7 +156,7 @@ public class SkillController : MonoBehaviour
 			{
 				continue;
 			}
-			if (!m_currentSkillList.ContainsKey(skillId))
+			if (!m_currentSkillList.ContainsKey(skillId) && !m_learnSkillList.Contains((ESkillType)skillId))
 			{
 				switchSkillType(skillId);
 			}
@@ -174,11 +175,6 @@ public class SkillController : MonoBehaviour
 		{
 			return;
 		}
-		// A skill type already in the learned list is never applied a second time.
-		if (m_learnSkillList.Contains((ESkillType)index))
-		{
-			return;
-		}
 		if (m_playerEvent.playerType == EPlayerType.ePlayer)
 		{
 			JsonData skills = Singleton<SkillManager>.Instance.m_mySkill;
@@ -189,9 +185,9 @@ public class SkillController : MonoBehaviour
 				Singleton<SkillManager>.Instance.m_mySkill.Clear();
 			}
 			Singleton<TempNetData>.Instance.learnSkillId = index;
+			Singleton<SkillManager>.Instance.m_mySkill.Add(index);
 		}
 		m_learnSkillList.Add((ESkillType)index);
-		Singleton<SkillManager>.Instance.m_mySkill.Add(index);
 		// The first learning copies the table entry into a new per-player SkillData starting at
 		// level 1. Later learnings only raise the level.
 		if (!m_currentSkillList.ContainsKey(index))

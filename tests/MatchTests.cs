@@ -74,6 +74,12 @@ public class MatchTests
 		Player.transform.position = new Vector3(0, 1, 27);
 		Push(Game.moveJoy, 0, 1, 100);
 		Assert.InRange(Player.transform.position.z, 29.5f, 30f);
+		// Disabled and enabled again, as on a respawn, the player still follows the stick.
+		Player.SetActive(false);
+		EngineHost.RunFrames(1);
+		Player.SetActive(true);
+		Push(Game.moveJoy, 0, -1, 20);
+		Assert.InRange(Player.transform.position.z, 27f, 29f);
 	}
 
 	[Fact]
@@ -94,6 +100,14 @@ public class MatchTests
 		Vector3 d = arrow.transform.position - Player.transform.position;
 		Assert.InRange(d.z, 1f, 6f);
 		Assert.InRange(Mathf.Abs(d.x), 0f, 0.5f);
+		// Disabled and enabled again, as on a respawn, the player still aims and shoots.
+		EngineHost.RunFrames(60);
+		Player.SetActive(false);
+		EngineHost.RunFrames(1);
+		Player.SetActive(true);
+		Push(Game.arrowJoy, 1, 0, 3);
+		EngineHost.RunFrames(5);
+		Assert.Contains(ArrowsOf(Player), a => a.transform.position.x - Player.transform.position.x > 1f);
 	}
 
 	[Fact]

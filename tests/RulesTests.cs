@@ -198,6 +198,56 @@ public class RulesTests
 	}
 
 	[Fact]
+	public void ASpikeWhoseOwnerIsGoneStillHurtsTheLocalPlayer()
+	{
+		OnlineMatch();
+		// Nothing is sent, so what the hit records stays to be read.
+		Singleton<NetManager>.Instance.netState = NetState.E_Connent_None;
+		Vector3 me = Singleton<GameValues>.Instance.player.transform.position;
+		Spike spike = new Spike { entityId = 30, topEntityId = 99, x = me.x, y = me.z, type = (int)ESkillType.Change_Radial, hit = 10 };
+		// With no pooled spike nothing shows.
+		Singleton<ArrowManager>.Instance.updateSpike(new List<Spike> { spike });
+		Singleton<PoolManager>.Instance.removePoolObjectByType(ESkillType.Change_Radial, Object.Instantiate(Resources.Load("prefab/arrow/arrow_dici")) as GameObject);
+		spike.entityId = 31;
+		Singleton<ArrowManager>.Instance.updateSpike(new List<Spike> { spike });
+		// A hero can be hurt by a spike once per 0.3 s.
+		EngineHost.RunFrames(20);
+		Assert.True(Net.myHurt < 0);
+	}
+
+	[Fact]
+	public void PetsSyncOnlyTheShotsTheyFireAndComeBackWithANewHero()
+	{
+		OnlineMatch();
+		BabyManager babies = Singleton<BabyManager>.Instance;
+		// Bob (hero 11) is this client's hero: his pet's shot time goes up only for a shot it fired.
+		string id = Utils.getBabyId(1, 11);
+		babies.checkBaby(1, (int)ESkillType.Pet_DirectionSameBaby, 11, 0, 0);
+		BabyBase pet = babies.m_MyBabyList[id];
+		EngineHost.RunFrames(60);
+		pet.OnShoot();
+		EngineHost.RunFrames(1);
+		long shot = (long)pet.getJsonData()["time"];
+		System.Threading.Thread.Sleep(5);
+		pet.OnShoot();
+		EngineHost.RunFrames(1);
+		Assert.Equal(shot, (long)pet.getJsonData()["time"]);
+		// The pet goes with its hero and comes back with the next one.
+		Singleton<GameValues>.Instance.createPlayerFromNet(Vector3.zero, "Bob", 1);
+		EngineHost.RunFrames(2);
+		babies.checkBaby(1, (int)ESkillType.Pet_DirectionSameBaby, 11, 0, 0);
+		Assert.True(babies.m_MyBabyList[id] && babies.m_MyBabyList[id] != pet);
+		// Eve's (hero 12) boomerang pet throws the way her client sent: 90 degrees is +z, 4 units out.
+		string boomerang = Utils.getBabyId(2, 12);
+		babies.checkBaby(2, (int)ESkillType.Pet_BoomerangBaby, 12, 0, 0);
+		EngineHost.RunFrames(1);
+		babies.updateBaby(boomerang, 0, 0, 0, 0, 5, 90);
+		TweenPosition toss = babies.m_BabyBaseList[boomerang].GetComponent<TweenPosition>();
+		Vector3 way = toss.to - toss.from;
+		Assert.Equal((0f, 0f, 4f), ((float)System.Math.Round(way.x, 3), way.y, (float)System.Math.Round(way.z, 3)));
+	}
+
+	[Fact]
 	public void ClearingForTheNextMatchResetsMatchStateButKeepsTheKillCounts()
 	{
 		OnlineMatch();

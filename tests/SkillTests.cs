@@ -31,6 +31,11 @@ public class SkillTests
 		Assert.False(Skills.SkillObject.activeSelf);
 		Assert.Contains((ESkillType)offer[1], Of<SkillController>(Player).m_learnSkillList);
 		Assert.True(Singleton<UserDataManager>.Instance.getIsCollect(Skills.m_SkillList[offer[1]].ContentID));
+		// A bot's skill is not the player's.
+		string mine = Skills.m_mySkill.ToJson();
+		SkillController bot = Of<SkillController>(Singleton<AIManager>.Instance.m_AIList[0]);
+		bot.switchSkillType(bot.random());
+		Assert.Equal(mine, Skills.m_mySkill.ToJson());
 	}
 
 	[Theory]
@@ -67,6 +72,63 @@ public class SkillTests
 		Push(Game.arrowJoy, 0, 1, 3);
 		EngineHost.RunFrames(3);
 		Assert.Equal(ESkillType.Change_Sniper, Assert.Single(ArrowsOf(Player)).arrowType);
+		// Another change takes its place; drawn again, the first one is back.
+		Skills.showSkill();
+		Choose(0, (int)ESkillType.Change_Track);
+		Skills.showSkill();
+		Choose(0, (int)ESkillType.Change_Sniper);
+		Push(Game.arrowJoy, 0, 1, 3);
+		EngineHost.RunFrames(3);
+		Assert.Equal(ESkillType.Change_Sniper, ArrowsOf(Player).Last().arrowType);
+	}
+
+	[Fact]
+	public void SickleSwingsOncePerCooldown()
+	{
+		Playing((int)ESkillType.Melee_Sickle);
+		Push(Game.arrowJoy, 0, 1, 2);
+		Push(Game.arrowJoy, 0, 1, 2);
+		Assert.Single(Player.GetComponentsInChildren<ArrowController>(), a => a.name == "bigsickle");
+	}
+
+	[Fact]
+	public void ScaleModesKeepTheShotsScaleBonus()
+	{
+		Playing((int)ESkillType.Scale_Small2Big);
+		Push(Game.arrowJoy, 0, 1, 3);
+		EngineHost.RunFrames(3);
+		float plain = Assert.Single(ArrowsOf(Player)).transform.localScale.x;
+		EngineHost.RunFrames(100);
+		Of<PlayerEvent>(Player).arrowScale = 2;
+		Push(Game.arrowJoy, 0, 1, 3);
+		EngineHost.RunFrames(3);
+		Assert.Equal(2 * plain, Assert.Single(ArrowsOf(Player)).transform.localScale.x, 3);
+	}
+
+	[Fact]
+	public void TrackingArrowsLockOnAcrossTheZeroHeading()
+	{
+		Playing((int)ESkillType.Change_Track);
+		// The bot stands 5 degrees right of straight ahead (+z), the shot leaves 5 degrees left of it.
+		float a = 5 * Mathf.Deg2Rad;
+		Target(6 * Mathf.Sin(a), 6 * Mathf.Cos(a));
+		Push(Game.arrowJoy, -Mathf.Sin(a), Mathf.Cos(a), 3);
+		EngineHost.RunFrames(8);
+		float heading = Assert.Single(ArrowsOf(Player)).transform.eulerAngles.y;
+		Assert.InRange((heading - 355f + 540f) % 360f - 180f, 2f, 20f);
+	}
+
+	[Fact]
+	public void SkateKeepsGlidingTheWayThePlayerMoved()
+	{
+		Playing((int)ESkillType.Special_Skate);
+		Player.transform.position = new Vector3(20, 1, 0);
+		Push(Game.moveJoy, 0, 1, 10);
+		Vector3 released = Player.transform.position;
+		EngineHost.RunFrames(10);
+		Vector3 glide = Player.transform.position - released;
+		Assert.True(glide.z > 0.5f);
+		Assert.InRange(Mathf.Abs(glide.x), 0f, 0.01f);
 	}
 
 	[Fact]
@@ -112,5 +174,10 @@ public class SkillTests
 		Assert.Equal(25, Levels.getLevel());
 		Assert.Equal("MAX", Levels.LabelLevel.text);
 		Assert.Equal(1f, Levels.ExpBar.value);
+		// The player's own record, which the leaderboard shows, follows to the top and past it.
+		SkillController me = Of<SkillController>(Player);
+		Assert.Equal((25, Levels.totalCount), (me.level, me.totalCount));
+		Levels.addExp(1);
+		Assert.Equal(Levels.totalCount, me.totalCount);
 	}
 }

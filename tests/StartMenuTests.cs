@@ -256,6 +256,23 @@ public class StartMenuTests
 	}
 
 	[Fact]
+	public void PauseAndResumeAreReportedAsTheEnginePassesThem()
+	{
+		Boot.Start();
+		TextWriter stderr = Console.Error;
+		StringWriter captured = new StringWriter();
+		Console.SetError(captured);
+		try
+		{
+			EngineHost.ApplicationPause(false);
+			EngineHost.ApplicationPause(true);
+		}
+		finally { Console.SetError(stderr); }
+		string log = captured.ToString();
+		Assert.True(log.IndexOf("Umeng onResume") >= 0 && log.IndexOf("Umeng onResume") < log.IndexOf("Umeng onPause"), log);
+	}
+
+	[Fact]
 	public void StartWithAnEmptyNicknameShowsATipAndStaysInTheMenu()
 	{
 		Boot.Start();

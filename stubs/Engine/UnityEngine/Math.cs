@@ -182,6 +182,7 @@ namespace UnityEngine
 		public static float Max(params float[] v) { if (v.Length == 0) return 0; float m = v[0]; foreach (float f in v) if (f > m) m = f; return m; }
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
 		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
+		public static float DeltaAngle(float current, float target) => ((target - current) % 360f + 540f) % 360f - 180f;
 		public static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
 	}
 
