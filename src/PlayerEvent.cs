@@ -80,7 +80,6 @@ public class PlayerEvent : MonoBehaviour {
 	private float lastX = 0f;
 	private float lastY = 0f;
 
-	private Vector3 currentPosition;
 	private bool canPlayRunSound = true;
 
 	private int skateIndex = 0;
@@ -226,7 +225,6 @@ public class PlayerEvent : MonoBehaviour {
 	public void check(){
 		moveJoy = Singleton<GameValues>.Instance.moveJoy;
 		arrowJoy = Singleton<GameValues>.Instance.arrowJoy;
-		currentPosition = transform.localPosition;
 		
 		HPStartY = transform.Find("HP").localPosition.y;
         nameStartY = transform.Find("name").localPosition.y;
