@@ -25,6 +25,7 @@ public class ArrowController : MonoBehaviour{
     private BoxCollider boxCollider;
     private Vector3 boxSize;
     private bool playDisable = false;
+    private static Sprite aroundSprite; // 绕圈图片
 
     private float currentDistance = 0; // 当前距离
     private float disableTime = 0.1f; // 消失时间
@@ -1187,9 +1188,11 @@ public class ArrowController : MonoBehaviour{
                 }
                 SpriteRenderer srite = transform.Find("arrow").GetComponent<SpriteRenderer>();
                 if( srite){
-                    Texture2D tex = (Texture2D)(Resources.Load("player/gong/jiguang_around"));
-                    Sprite sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
-                    srite.sprite = sprite;
+                    if( !aroundSprite){
+                        Texture2D tex = (Texture2D)(Resources.Load("player/gong/jiguang_around"));
+                        aroundSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+                    }
+                    srite.sprite = aroundSprite;
                 }
             }
         }
