@@ -115,7 +115,7 @@ public class SkillTests
 		Push(Game.arrowJoy, -Mathf.Sin(a), Mathf.Cos(a), 3);
 		EngineHost.RunFrames(8);
 		float heading = Assert.Single(ArrowsOf(Player)).transform.eulerAngles.y;
-		Assert.InRange((heading - 355f + 540f) % 360f - 180f, 2f, 20f);
+		Assert.InRange(Mathf.DeltaAngle(355f, heading), 2f, 20f);
 	}
 
 	[Fact]
