@@ -61,7 +61,7 @@ public abstract class BabyBase : MonoBehaviour
 		m_jsonData["vx"] = (int)(m_angleX * 100f);
 		m_jsonData["vy"] = (int)(m_angleY * 100f);
 
-		m_jsonData["angle"] = (double)m_angle;
+		m_jsonData["angle"] = m_angle;
 		m_jsonData["time"] = m_shootTime;
 		m_jsonData["entityId"] = eneityid;
 	}

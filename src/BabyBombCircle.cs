@@ -24,12 +24,12 @@ public class BabyBombCircle : BabyBase
 	{
 		// Skill 95 supplies shoot interval, bomb range, damage and scale; a random first offset
 		// keeps several pets from firing together.
-		shootUpdateTime = Singleton<SkillManager>.Instance.m_SkillList[95].value1;
+		shootUpdateTime = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_BombCircle].value1;
 		shootCurrentTime = Random.Range(0f, shootUpdateTime);
 
-		distance = Singleton<SkillManager>.Instance.m_SkillList[95].value2;
-		hit = Singleton<SkillManager>.Instance.m_SkillList[95].value3;
-		scale = Singleton<SkillManager>.Instance.m_SkillList[95].value4;
+		distance = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_BombCircle].value2;
+		hit = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_BombCircle].value3;
+		scale = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_BombCircle].value4;
 	}
 
 	void OnDestroy()
@@ -61,13 +61,12 @@ public class BabyBombCircle : BabyBase
 		float parentx = parentPlayer.localPosition.x - transform.localPosition.x + 0.5f;
 		float parenty = parentPlayer.localPosition.z - transform.localPosition.z + 0.5f;
 
-		// Despite its name this is the distance; it only divides when above 1, so zero distance
-		// never reaches the movement.
-		float angle = Mathf.Sqrt(parentx * parentx + parenty * parenty);
-		float nx = parentx / angle;
-		float ny = parenty / angle;
+		// Only used to divide when above 1, so a zero distance never reaches the movement.
+		float parentDistance = Mathf.Sqrt(parentx * parentx + parenty * parenty);
+		float nx = parentx / parentDistance;
+		float ny = parenty / parentDistance;
 
-		if (angle > 1.0f)		// 如果离父类的距离大于1.0f，就可以跟进，否则不动视为站立不动
+		if (parentDistance > 1.0f)		// 如果离父类的距离大于1.0f，就可以跟进，否则不动视为站立不动
 		{
 			transform.localPosition = new Vector3(transform.localPosition.x + nx * speed * Time.deltaTime, transform.localPosition.y, transform.localPosition.z + ny * speed * Time.deltaTime);
 			// Speed grows by 0.1 per physics step up to 5 and drops to 0 once the pet is within 1
@@ -79,8 +78,8 @@ public class BabyBombCircle : BabyBase
             // 旋转朝向
             if (Time.time - rotateCurrentTime > rotateUpdateTime)
             {
-                float angle2 = 540 - Utils.getAngle(parentx, parenty);
-                changeSprite(angle2);
+                float angle = 540 - Utils.getAngle(parentx, parenty);
+                changeSprite(angle);
             }
 		}
 		else
@@ -133,7 +132,7 @@ public class BabyBombCircle : BabyBase
 		arrow.transform.rotation = Quaternion.Euler(90, 0, angle);
 		arrow.transform.position = transform.position;
 		arrow.transform.name = "babyBombCircle";
-		AutoDestroy des = (AutoDestroy)arrow.gameObject.AddComponent<AutoDestroy>();
+		AutoDestroy des = arrow.gameObject.AddComponent<AutoDestroy>();
 		des.fadeOut = false;
 		des.destroyTime = 3.5f;
 		arrow.GetComponent<ArrowController>().setArrowType(ESkillType.Change_BombCircle);
@@ -151,7 +150,7 @@ public class BabyBombCircle : BabyBase
 			return target != null;
 		findCurrentTime = Time.time;
 
-		float ax = 100f;
+		float targetDistance = 100f;
 		Vector3 temPosition = new Vector3(transform.localPosition.x, 0f, transform.localPosition.z);
 		target = null;
 		List<GameObject> buildEnemys = Singleton<AIManager>.Instance.getAllObjs();
@@ -164,13 +163,13 @@ public class BabyBombCircle : BabyBase
 				continue;
 			if (go.transform != parentPlayer)
 			{
-				Vector3 temp = new Vector3(go.transform.localPosition.x, 0f, go.transform.localPosition.z);
-				float keys = Vector3.Distance(temPosition, temp);
-				// Picks the nearest object other than the owner within findDistance (8); ax starts
-				// at 100 as an upper bound.
-				if (ax > keys && keys < findDistance)
+				Vector3 otherPos = new Vector3(go.transform.localPosition.x, 0f, go.transform.localPosition.z);
+				float distance = Vector3.Distance(temPosition, otherPos);
+				// Picks the nearest object other than the owner within findDistance (8);
+				// targetDistance starts at 100 as an upper bound.
+				if (targetDistance > distance && distance < findDistance)
 				{
-					ax = keys;
+					targetDistance = distance;
 					target = go.transform;
 				}
 			}

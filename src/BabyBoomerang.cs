@@ -41,15 +41,14 @@ public class BabyBoomerang : BabyBase
 				return;
 
 			float defence = other.transform.GetComponent<PlayerEvent>().defence;
-			float temhit = hit;
 			float random = Random.Range(0f, 1f);
 			// Damage is hit minus the target's defence, never below 1, e.g. hit 5 against defence
 			// 8 gives 1.
-			float damage = temhit - defence;
+			float damage = hit - defence;
 			if (damage < 1f)
 				damage = 1f;
-			bool b = other.transform.GetComponent<HPController>().reduceHP(damage);
-			if (b)
+			bool killed = other.transform.GetComponent<HPController>().reduceHP(damage);
+			if (killed)
 			{
 				//玩家，提升经验
 				if (parentPlayer && parentPlayer.GetComponent<PlayerEvent>().playerType == EPlayerType.ePlayer)
@@ -93,9 +92,9 @@ public class BabyBoomerang : BabyBase
 	void Start()
 	{
 		// Skill 47 supplies throw distance, damage and shoot interval.
-		distance = Singleton<SkillManager>.Instance.m_SkillList[47].value1;
-		hit = Singleton<SkillManager>.Instance.m_SkillList[47].value2;
-		shootUpdateTime = Singleton<SkillManager>.Instance.m_SkillList[47].value3;
+		distance = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_BoomerangBaby].value1;
+		hit = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_BoomerangBaby].value2;
+		shootUpdateTime = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_BoomerangBaby].value3;
 		boomUpdateTime = shootUpdateTime;
 
 		x = Random.Range(-1.0f, 1.0f);

@@ -24,10 +24,10 @@ public class BabyDirectionSame : BabyBase
     {
         // Row 41 of the skill list supplies range, projectile speed, damage and scale, in that
         // order; scale is read but never applied to the arrow here.
-        distance = Singleton<SkillManager>.Instance.m_SkillList[41].value1;
-        hitspeed = Singleton<SkillManager>.Instance.m_SkillList[41].value2;
-        hit = Singleton<SkillManager>.Instance.m_SkillList[41].value3;
-        scale = Singleton<SkillManager>.Instance.m_SkillList[41].value4;
+        distance = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_DirectionSameBaby].value1;
+        hitspeed = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_DirectionSameBaby].value2;
+        hit = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_DirectionSameBaby].value3;
+        scale = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_DirectionSameBaby].value4;
     }
 	void OnDestroy()
 	{

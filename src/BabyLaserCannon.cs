@@ -19,9 +19,9 @@ public class BabyLaserCannon : BabyBase
     void Start()
     {
         // Row 45 supplies range, damage and scale; speed comes from the owner's hitSpeed.
-        distance = Singleton<SkillManager>.Instance.m_SkillList[45].value1;
-        hit = Singleton<SkillManager>.Instance.m_SkillList[45].value2;
-        scale = Singleton<SkillManager>.Instance.m_SkillList[45].value3;
+        distance = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_LaserCannonBaby].value1;
+        hit = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_LaserCannonBaby].value2;
+        scale = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_LaserCannonBaby].value3;
     }
     void OnDestroy()
     {

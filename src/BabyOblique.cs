@@ -19,9 +19,9 @@ public class BabyOblique : BabyBase
     void Start()
     {
         // Row 43 supplies range, damage and scale.
-        distance = Singleton<SkillManager>.Instance.m_SkillList[43].value1;
-        hit = Singleton<SkillManager>.Instance.m_SkillList[43].value2;
-        scale = Singleton<SkillManager>.Instance.m_SkillList[43].value3;
+        distance = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_ObliqueBaby].value1;
+        hit = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_ObliqueBaby].value2;
+        scale = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_ObliqueBaby].value3;
 
 
     }

@@ -20,10 +20,10 @@ public class BabyShuriken : BabyBase
     void Start()
     {
         // Row 44 sets the fire interval first, then range, damage and scale.
-        shootUpdateTime = Singleton<SkillManager>.Instance.m_SkillList[44].value1;
-        distance = Singleton<SkillManager>.Instance.m_SkillList[44].value2;
-        hit = Singleton<SkillManager>.Instance.m_SkillList[44].value3;
-        scale = Singleton<SkillManager>.Instance.m_SkillList[44].value4;
+        shootUpdateTime = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_Shuriken].value1;
+        distance = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_Shuriken].value2;
+        hit = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_Shuriken].value3;
+        scale = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_Shuriken].value4;
     }
     void OnDestroy()
     {
@@ -143,7 +143,7 @@ public class BabyShuriken : BabyBase
         }
         findCurrentTime = Time.time;
         // Starting best distance; anything at 100 or more is never picked.
-        float max = 100;
+        float targetDistance = 100;
         Vector3 self = new Vector3(transform.localPosition.x, 0, transform.localPosition.z);
         target = null;
         List<GameObject> list = Singleton<AIManager>.Instance.getAllObjs();
@@ -163,9 +163,9 @@ public class BabyShuriken : BabyBase
             {
                 Vector3 otherPos = new Vector3(go.transform.localPosition.x, 0, go.transform.localPosition.z);
                 float distance = Vector3.Distance(self, otherPos);
-                if (max > distance && distance < findDistance)
+                if (targetDistance > distance && distance < findDistance)
                 {
-                    max = distance;
+                    targetDistance = distance;
                     target = go.transform;
                 }
             }

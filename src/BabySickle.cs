@@ -21,10 +21,10 @@ public class BabySickle : BabyBase {
     {
         // Skill 46 fields: value1 is the shot interval, value2 the projectile range, value3 the
         // damage, value4 the projectile scale.
-        shootUpdateTime = SkillManager.Instance.m_SkillList[46].value1;
-        distance = SkillManager.Instance.m_SkillList[46].value2;
-        hit = SkillManager.Instance.m_SkillList[46].value3;
-        scale = SkillManager.Instance.m_SkillList[46].value4;
+        shootUpdateTime = SkillManager.Instance.m_SkillList[(int)ESkillType.Pet_SickleBaby].value1;
+        distance = SkillManager.Instance.m_SkillList[(int)ESkillType.Pet_SickleBaby].value2;
+        hit = SkillManager.Instance.m_SkillList[(int)ESkillType.Pet_SickleBaby].value3;
+        scale = SkillManager.Instance.m_SkillList[(int)ESkillType.Pet_SickleBaby].value4;
     }
 
     void OnDestroy()

@@ -21,10 +21,10 @@ public class BabyTrack : BabyBase {
     {
         // Skill 42 fields: value1 is the shot interval, value2 the projectile range, value3 the
         // damage, value4 the projectile scale.
-        shootUpdateTime = SkillManager.Instance.m_SkillList[42].value1;
-        distance = SkillManager.Instance.m_SkillList[42].value2;
-        hit = SkillManager.Instance.m_SkillList[42].value3;
-        scale = SkillManager.Instance.m_SkillList[42].value4;
+        shootUpdateTime = SkillManager.Instance.m_SkillList[(int)ESkillType.Pet_TrackBaby].value1;
+        distance = SkillManager.Instance.m_SkillList[(int)ESkillType.Pet_TrackBaby].value2;
+        hit = SkillManager.Instance.m_SkillList[(int)ESkillType.Pet_TrackBaby].value3;
+        scale = SkillManager.Instance.m_SkillList[(int)ESkillType.Pet_TrackBaby].value4;
     }
 
     void OnDestroy()
