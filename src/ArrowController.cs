@@ -160,7 +160,7 @@ public class ArrowController : MonoBehaviour{
                 // Each bounce uses up one count, scales the remaining range by value1 of current
                 // skill 16, and the distance count restarts from zero. Bounces therefore compound:
                 // with value1 = 0.5, a range of 10 becomes 5 and then 2.5.
-                distance *= parentPlayer.GetComponent<SkillController>().m_currentSkillList[16].value1;
+                distance *= parentPlayer.GetComponent<SkillController>().m_currentSkillList[(int)ESkillType.Special_ReboundWall].value1;
                 currentDistance = 0;
                 reboundCount--;
             }
@@ -735,7 +735,7 @@ public class ArrowController : MonoBehaviour{
                 }
                 if( currentDistance >= distance){
                     // 1.3s后爆炸
-                    bool isArriveTime = Time.time - createTime > Singleton<SkillManager>.Instance.m_SkillList[48].value1;
+                    bool isArriveTime = Time.time - createTime > Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Change_BombCross].value1;
                     if(isArriveTime){
                         if(!playDisable){
                             playDisable = true;
@@ -827,8 +827,8 @@ public class ArrowController : MonoBehaviour{
         obj.transform.name = "cross_stay";
         ArrowController con = obj.transform.GetComponent<ArrowController>();
         // Without skill 96, a stay cross deals a flat 10 damage.
-        if( Singleton<SkillManager>.Instance.m_SkillList.ContainsKey(96)){
-            con.hit = Singleton<SkillManager>.Instance.m_SkillList[96].value3;
+        if( Singleton<SkillManager>.Instance.m_SkillList.ContainsKey((int)ESkillType.Change_Cross)){
+            con.hit = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Change_Cross].value3;
         }else{
             con.hit = 10;
         }
@@ -880,9 +880,9 @@ public class ArrowController : MonoBehaviour{
                 modifyTrajectory(m_arrowEvent.trajectory);
             }
             if( arrowType == ESkillType.Change_Cross){
-                if( Singleton<SkillManager>.Instance.m_SkillList.ContainsKey(96)){
-                    stayTime = Singleton<SkillManager>.Instance.m_SkillList[96].value1;
-                    updateTime = Singleton<SkillManager>.Instance.m_SkillList[96].value2; 
+                if( Singleton<SkillManager>.Instance.m_SkillList.ContainsKey((int)ESkillType.Change_Cross)){
+                    stayTime = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Change_Cross].value1;
+                    updateTime = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Change_Cross].value2; 
                 }
             }
         }
@@ -949,7 +949,7 @@ public class ArrowController : MonoBehaviour{
         tempTrajectory = trajectory;
         if( trajectory == ESkillType.Trajectory_Random){
             // Random picks one of the five enum values from 59 to 63, once per projectile.
-            tempTrajectory = (ESkillType)(Random.Range(0,5) + 59);
+            tempTrajectory = (ESkillType)(Random.Range(0,5) + (int)ESkillType.Trajectory_CurveSmall);
         }
         
         // An orbiting shot becomes a child of the owner, is offset 1.7 units forward and turned 90
@@ -1123,18 +1123,18 @@ public class ArrowController : MonoBehaviour{
         }
 
         // 暴击判定
-        float angle = Random.Range(0f,1f);
+        float critRoll = Random.Range(0f,1f);
         // Crit is rolled once here, when the type is set, and it multiplies hit directly. critRate
         // comes from setPlayer, so setPlayer must run before this call or the rate is still the
         // serialized value. Calling this method twice rolls again and can stack the multiplier.
-        if( angle < critRate){
+        if( critRoll < critRate){
             isCrit = true;
 
             // 暴击伤害
-            if( Singleton<SkillManager>.Instance.m_SkillList.ContainsKey(22)){
+            if( Singleton<SkillManager>.Instance.m_SkillList.ContainsKey((int)ESkillType.Special_Crit)){
                 // The crit multiplier is value2 of skill 22. It only applies if that skill is
                 // loaded; otherwise a crit changes visuals only.
-                hit *= Singleton<SkillManager>.Instance.m_SkillList[22].value2;
+                hit *= Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Special_Crit].value2;
             }
         }
 
@@ -1293,23 +1293,23 @@ public class ArrowController : MonoBehaviour{
     /// used when none match.
     /// </summary>
     private ESkillType getBombType(){
-        if( m_skillCtrl.m_currentSkillList.ContainsKey( 13)){
+        if( m_skillCtrl.m_currentSkillList.ContainsKey( (int)ESkillType.Change_Radial)){
             return ESkillType.Change_Radial; // T 探路针
-        }else if( m_skillCtrl.m_currentSkillList.ContainsKey( 11)){
+        }else if( m_skillCtrl.m_currentSkillList.ContainsKey( (int)ESkillType.Change_Track)){
             return ESkillType.Change_Track; // J 追踪箭
-        }else if( m_skillCtrl.m_currentSkillList.ContainsKey(  15)){
+        }else if( m_skillCtrl.m_currentSkillList.ContainsKey(  (int)ESkillType.Change_Boomerang)){
             return ESkillType.Change_Boomerang; // P 回旋镖
-        }else if( m_skillCtrl.m_currentSkillList.ContainsKey(  9)){
+        }else if( m_skillCtrl.m_currentSkillList.ContainsKey(  (int)ESkillType.Change_LaserCannon)){
             return ESkillType.Change_LaserCannon; // G 激光炮
-        }else if( m_skillCtrl.m_currentSkillList.ContainsKey(  39)){
+        }else if( m_skillCtrl.m_currentSkillList.ContainsKey(  (int)ESkillType.Change_Dumbbell)){
             return ESkillType.Change_Dumbbell; // Z 哑铃
-        }else if( m_skillCtrl.m_currentSkillList.ContainsKey(  35)){
+        }else if( m_skillCtrl.m_currentSkillList.ContainsKey(  (int)ESkillType.Change_FireBall)){
             return ESkillType.Change_FireBall; // W 火球
-        }else if( m_skillCtrl.m_currentSkillList.ContainsKey(  37)){
+        }else if( m_skillCtrl.m_currentSkillList.ContainsKey(  (int)ESkillType.Change_Shuriken)){
             return ESkillType.Change_Shuriken; // S 手里剑
-        }else if( m_skillCtrl.m_currentSkillList.ContainsKey(  36)){
+        }else if( m_skillCtrl.m_currentSkillList.ContainsKey(  (int)ESkillType.Change_Sickle)){
             return ESkillType.Change_Sickle; // S 流星锤
-        }else if( m_skillCtrl.m_currentSkillList.ContainsKey(  38)){
+        }else if( m_skillCtrl.m_currentSkillList.ContainsKey(  (int)ESkillType.Change_Wave)){
             return ESkillType.Change_Wave; // S 音波
         }
         return ESkillType.Change_Normal;

@@ -43,9 +43,9 @@ public class ArrowManager : Singleton<ArrowManager>
 		y = (int)(y * 100);
 		hit = (int)(hit * 100);
 		JsonData jb = new JsonData();
-		jb["x"] = (double)x;
-		jb["y"] = (double)y;
-		jb["hit"] = (double)hit;
+		jb["x"] = x;
+		jb["y"] = y;
+		jb["hit"] = hit;
 		jb["skillId"] = (int)(type);
 
 		// clear() sets the buffer to null, so the next upload starts a fresh array.
@@ -66,9 +66,9 @@ public class ArrowManager : Singleton<ArrowManager>
 	{
 		// The owner is the local player when the entity id matches our own; otherwise it is looked
 		// up among enemies, and a missing enemy leaves the spike without an owner.
-		bool b = (Singleton<TempNetData>.Instance.entityId == entityId);
+		bool isLocalPlayer = (Singleton<TempNetData>.Instance.entityId == entityId);
 		GameObject go;
-		if (!b)
+		if (!isLocalPlayer)
 			go = Singleton<EnemyManager>.Instance.getEnemyByEntityId(entityId);
 		else
 			go = Singleton<GameValues>.Instance.player;

@@ -48,8 +48,8 @@ public class FoodsManager : Singleton<FoodsManager>
     private void initBlankVector() {
         for (int i = 0; i < m_BlankList.Count; i++) {
             BlankData bdata = new BlankData();
-            float spx =(float) m_BlankList[i].transform.localPosition.x - 20;
-            float spy = (float)m_BlankList[i].transform.localPosition.y + 20;
+            float spx = m_BlankList[i].transform.localPosition.x - 20;
+            float spy = m_BlankList[i].transform.localPosition.y + 20;
             float minx = spx - m_BlankList[i].transform.localScale.x / 2 - 0.2f;
             float miny = spy - m_BlankList[i].transform.localScale.y / 2 - 0.2f;
             float maxx = spx + m_BlankList[i].transform.localScale.x / 2 + 0.2f;

@@ -63,8 +63,8 @@ public class HPController : MonoBehaviour {
 		lineList.Clear();
 		// One mark per 25 HP plus the start mark: MaxHP 125 gives 6 marks, at -0.5, -0.3 and so on
 		// up to +0.5 across the unit-wide bar.
-		int num = (int)(MaxHP/perLine)+1;
-		while(lineList.Count < num){
+		int lineCount = (int)(MaxHP/perLine)+1;
+		while(lineList.Count < lineCount){
 			GameObject g =Instantiate(Resources.Load("prefab/HPLine"),Vector3.zero ,Quaternion.identity) as GameObject;
 			g.transform.parent = Backward;
 			lineList.Add(g);

@@ -35,8 +35,8 @@ public class Shuriken : MonoBehaviour {
 		}
 		else
 		{
-			bool b = other.transform.GetComponent<HPController>().reduceHP(transform.parent.parent.GetComponent<PlayerEvent>().hit);
-			if (b && player && player.GetComponent<PlayerEvent>().playerType == EPlayerType.ePlayer)
+			bool isKilled = other.transform.GetComponent<HPController>().reduceHP(transform.parent.parent.GetComponent<PlayerEvent>().hit);
+			if (isKilled && player && player.GetComponent<PlayerEvent>().playerType == EPlayerType.ePlayer)
 			{
 				Singleton<LevelManager>.Instance.addExp(10f * player.GetComponent<PlayerEvent>().replyExp);
 			}
