@@ -82,7 +82,7 @@ public class AIController : MonoBehaviour {
 		{
 			level = Singleton<GameValues>.Instance.m_skillController.level;
 		}
-		int random = level / 10 + 1;
+		int multiplier = level / 10 + 1;
 		switch (aiType) {
 		case EAIType.Heigh:
                 // The integer upper bounds are exclusive: high gives 5–6, middle gives 2–3, and
@@ -99,8 +99,8 @@ public class AIController : MonoBehaviour {
 			m_skillController.totalCount = UnityEngine. Random.Range(0,100) * 10;
 			break;
 		}
-		m_skillController.level *= random;
-		m_skillController.totalCount *= random;
+		m_skillController.level *= multiplier;
+		m_skillController.totalCount *= multiplier;
 
 		// Each level grants one random skill switch, so the number of skills matches the final
 		// level.
@@ -210,14 +210,14 @@ public class AIController : MonoBehaviour {
 		// Only fighters within findDistance (7) on the XZ plane qualify, and the nearest one wins.
 		// Height is ignored.
 		float min = 100.0f;
-		Vector3 temp = new Vector3 (transform.localPosition.x, 0, transform.localPosition.z);
+		Vector3 selfPos = new Vector3 (transform.localPosition.x, 0, transform.localPosition.z);
 		target = null;
 		List<GameObject> objs = Singleton<AIManager>.Instance.getAllObjs ();
         for (int i = 0; i < objs.Count;i++) {
             GameObject go = objs[i];
 			if (go.transform != transform) {
-				Vector3 dis = new Vector3(go.transform.localPosition.x ,0,go.transform.localPosition.z);
-				float distance = Vector3.Distance(temp,dis);
+				Vector3 otherPos = new Vector3(go.transform.localPosition.x ,0,go.transform.localPosition.z);
+				float distance = Vector3.Distance(selfPos,otherPos);
 				if(min > distance && distance < findDistance)
 				{
 					min = distance;
@@ -293,12 +293,12 @@ public class AIController : MonoBehaviour {
             m_playerEvent.setIsMoving(false);
 			if (!isAttacking) {
 				if (aniState != EAnimationState.eShoot) {
-					int random = m_arrowEvent.getAttackType();
-                    if (random == 1)
+					int attackType = m_arrowEvent.getAttackType();
+                    if (attackType == 1)
                     {
                         m_playerEvent.play3DAnimation("stand2");
                     }
-                    else if (random == 2)
+                    else if (attackType == 2)
                     {
                         m_playerEvent.play3DAnimation("stand3");
                     }

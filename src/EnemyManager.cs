@@ -155,15 +155,15 @@ public class EnemyManager : Singleton<EnemyManager> {
             nRemoveLength = _LastHeros.Count;
             for (int j = 0; j < nRemoveLength;j++)
             {
-                bool isNew = false;
+                bool stillPresent = false;
                 for (int k = 0; k < nLength;k++)
                 {
                     if (_LastHeros[j].entityId == heros[k].entityId){
-                        isNew = true;
+                        stillPresent = true;
                     }
                 }
                 // Nested scan is O(n times m) per update over the previous list.
-                if (!isNew){
+                if (!stillPresent){
                     removeList.Add(_LastHeros[j].entityId);
                 }
             }

@@ -294,14 +294,14 @@ public class PlayerEvent : MonoBehaviour {
                 // frame cannot start another jump.
                 isJump = true;
                 
-                float a = other.transform.localEulerAngles.z;
+                float wallAngle = other.transform.localEulerAngles.z;
                 
                 // Adding 360 and then taking % 180 folds any wall rotation into 0..179. For
                 // example, -30 → 330 → 150. A wall and its 180° turn are treated as the same line.
-                a += 360;
-                a %= 180;
+                wallAngle += 360;
+                wallAngle %= 180;
                 
-                StartCoroutine(jump(a));
+                StartCoroutine(jump(wallAngle));
 			}
 		}
 	}
@@ -386,10 +386,10 @@ public class PlayerEvent : MonoBehaviour {
         if (m_arrowEvent == null)
 			m_arrowEvent = GetComponent<ArrowEvent>();
 
-		if(m_skillController.m_currentSkillList.ContainsKey(602))
-			scale *= m_skillController.m_currentSkillList[602].value1;
-		if(m_skillController.m_currentSkillList.ContainsKey(603))
-			scale *= m_skillController.m_currentSkillList[603].value1;
+		if(m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.ArenaHeigh_MagicMushroom))
+			scale *= m_skillController.m_currentSkillList[(int)ESkillType.ArenaHeigh_MagicMushroom].value1;
+		if(m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.ArenaHeigh_SmallMushroom))
+			scale *= m_skillController.m_currentSkillList[(int)ESkillType.ArenaHeigh_SmallMushroom].value1;
 
 		// The final scale, after the skill multipliers, never exceeds 1.7.
 		if(scale > 1.7f) scale = 1.7f;
@@ -468,10 +468,10 @@ public class PlayerEvent : MonoBehaviour {
 		}
 
 		if(!_ismove){
-			if(m_skillController.m_currentSkillList.ContainsKey(24))
+			if(m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.Special_StaticDefenceUp))
 			{
 				m_skillController.updateBaseAttributes();
-				hitted *= m_skillController.m_currentSkillList[24].value1;
+				hitted *= m_skillController.m_currentSkillList[(int)ESkillType.Special_StaticDefenceUp].value1;
 				staticdunshow = true;
 				staticdun.SetActive(true);
             }
@@ -480,7 +480,7 @@ public class PlayerEvent : MonoBehaviour {
             // Reordering would make it skip every change.
             show(false);
         }else{
-			if(m_skillController.m_currentSkillList.ContainsKey(24)){
+			if(m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.Special_StaticDefenceUp)){
 				m_skillController.updateBaseAttributes();
 				staticdunshow = false;
 				staticdun.SetActive(false);
@@ -563,9 +563,7 @@ public class PlayerEvent : MonoBehaviour {
 			show(true);
 
 			// The facing follows this frame's stick direction.
-			float offsetX = joyX;
-			float offsetZ = joyY;
-			lastMoveAngle = 360 - Utils.getAngle(offsetX, offsetZ);
+			lastMoveAngle = 360 - Utils.getAngle(joyX, joyY);
 
 			//create nail
 			if(!Singleton<GameValues> .Instance .OnNet){
@@ -587,8 +585,8 @@ public class PlayerEvent : MonoBehaviour {
 			}
 			
 			// This is the unit direction of travel, reused by the glide in FixedUpdate.
-			lastX = offsetX / Mathf.Sqrt(offsetX*offsetX + offsetZ*offsetZ);
-			lastY = offsetZ / Mathf.Sqrt(offsetX*offsetX + offsetZ*offsetZ);
+			lastX = joyX / Mathf.Sqrt(joyX*joyX + joyY*joyY);
+			lastY = joyY / Mathf.Sqrt(joyX*joyX + joyY*joyY);
 
 
 			babyMove();
@@ -612,7 +610,7 @@ public class PlayerEvent : MonoBehaviour {
 		{
 			canPlayRunSound = false;
 			// Random.Range with ints excludes the max, so this picks run1..run4.
-			int num = UnityEngine.Random.Range(1,5);
+			int soundIndex = UnityEngine.Random.Range(1,5);
 			
 			float delay = 1f;
 			if(playerType != EPlayerType.ePlayer)
@@ -620,7 +618,7 @@ public class PlayerEvent : MonoBehaviour {
 				delay = 0.3f;
 			}
 
-			Singleton<AudioManager>.Instance.playSound("run"+num.ToString(),transform,0.5f);
+			Singleton<AudioManager>.Instance.playSound("run"+soundIndex.ToString(),transform,0.5f);
             
             // Run sounds are rate-limited to one per second for the local player, one per 0.3 s
             // for the others.
@@ -824,8 +822,8 @@ public class PlayerEvent : MonoBehaviour {
 		}
 
 		destroySc = arrow.AddComponent<RadialDestroy>();
-		if (Singleton<SkillManager>.Instance.m_SkillList.ContainsKey (71)) {
-			destroySc.destroyTime = Singleton<SkillManager>.Instance.m_SkillList [71].value1;
+		if (Singleton<SkillManager>.Instance.m_SkillList.ContainsKey ((int)ESkillType.Special_Nail)) {
+			destroySc.destroyTime = Singleton<SkillManager>.Instance.m_SkillList [(int)ESkillType.Special_Nail].value1;
 		}else{
 			// When skill 71 is absent, caltrops last 3.5 s.
 			destroySc.destroyTime = 3.5f;
@@ -845,7 +843,7 @@ public class PlayerEvent : MonoBehaviour {
 		arrowController.setTrajectory(ESkillType.TYPE_END);
 		arrowController.setState(EArrowControl.Stand);
 
-        arrowController.hit = Singleton<SkillManager>.Instance.m_SkillList[71].value2;
+        arrowController.hit = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Special_Nail].value2;
     }
 
 	public bool getIsWudi()
@@ -987,8 +985,8 @@ public class PlayerEvent : MonoBehaviour {
 		// The fade starts 0.5 s later, and the result flow runs when the fade ends.
 		Invoke("dead",0.5f);
         // This picks dead1..dead6.
-        int nameString = UnityEngine.Random.Range(1,7);
-        Singleton<AudioManager>.Instance.playSound("dead" + nameString.ToString(),transform,0.5f);
+        int soundIndex = UnityEngine.Random.Range(1,7);
+        Singleton<AudioManager>.Instance.playSound("dead" + soundIndex.ToString(),transform,0.5f);
 
         Invoke("playDeadSound", 0.05f);
 
@@ -1434,10 +1432,10 @@ public class PlayerEvent : MonoBehaviour {
 			return;
 		}
 		int dunSkillNum = 0;
-		if(m_skillController.m_currentSkillList.ContainsKey(33)) {
+		if(m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.Get_Shield)) {
 			dunSkillNum ++;
 		}
-		if(m_skillController.m_currentSkillList.ContainsKey(118)) {
+		if(m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.Get_Shield1)) {
 			dunSkillNum ++;
 		}
 		if (shieldCount >= dunSkillNum) {
@@ -1491,10 +1489,10 @@ public class PlayerEvent : MonoBehaviour {
 			return;
 		}
 		int shSkillNum = 0;
-		if(m_skillController.m_currentSkillList.ContainsKey(34)) {
+		if(m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.Get_Bodyguard)) {
 			shSkillNum ++;
 		}
-		if(m_skillController.m_currentSkillList.ContainsKey(119)) {
+		if(m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.Get_Bodyguard1)) {
 			shSkillNum ++;
 		}
 		if (ShurikenCount >= shSkillNum) {
@@ -1547,7 +1545,7 @@ public class PlayerEvent : MonoBehaviour {
 
 		// While skill 68 is held and the stick is released, the local player keeps gliding along
 		// the last move direction.
-		if (playerType == EPlayerType.ePlayer && m_skillController && m_skillController.m_currentSkillList.ContainsKey(68) && !isMoving)
+		if (playerType == EPlayerType.ePlayer && m_skillController && m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.Special_Skate) && !isMoving)
 		{
 			transform.Translate(new Vector3(lastX, 0, lastY) * Time.deltaTime*moveSpeed);
 			modifyPosition();
