@@ -687,9 +687,9 @@ public class ArrowEvent : MonoBehaviour
                     AudioManager.Instance.playSound("shuriken", transform, 0.5f);
                     break;
                 default:
-                    // Range with int arguments leaves out the top value, so num is always 1.
-                    int num = UnityEngine.Random.Range(1, 2);
-                    AudioManager.Instance.playSound("arrow_fly"+num, transform, 0.5f);
+                    // Range with int arguments leaves out the top value, so variant is always 1.
+                    int variant = UnityEngine.Random.Range(1, 2);
+                    AudioManager.Instance.playSound("arrow_fly"+variant, transform, 0.5f);
                     break;
             }
 
@@ -847,29 +847,29 @@ public class ArrowEvent : MonoBehaviour
 
     void createArrowOne(List<Transform> arrowDic, int index, float force, string path, ESkillType _typePlayer, EArrowDirectionType _type = EArrowDirectionType.Forward, int radialNumber = -1)
     {
-        GameObject player;
+        GameObject arrowObj;
 
         if (_typePlayer == ESkillType.Change_Radial)
         {
             // Radial spikes are taken from the pool before a new instance is made. Their old
             // RadialDestroy is removed so that a fresh one with the right timer is added below.
-            player = PoolManager.Instance.getObjectByName(path, ResourcesManager.Instance.getObject(path));
-            if (!player)
+            arrowObj = PoolManager.Instance.getObjectByName(path, ResourcesManager.Instance.getObject(path));
+            if (!arrowObj)
             {
-                player = Instantiate(Resources.Load(path)) as GameObject;
+                arrowObj = Instantiate(Resources.Load(path)) as GameObject;
             }
 
-            player.transform.name = "dici";
+            arrowObj.transform.name = "dici";
 
-            Transform tt = player.transform.Find("arrow");
+            Transform tt = arrowObj.transform.Find("arrow");
             if (tt)
             {
                 tt.localPosition = new Vector3(0f, 0f, 0.23f);
             }
 
-            player.transform.localScale = Vector3.one * 2f;
+            arrowObj.transform.localScale = Vector3.one * 2f;
 
-            RadialDestroy rd = player.GetComponent<RadialDestroy>();
+            RadialDestroy rd = arrowObj.GetComponent<RadialDestroy>();
             if (rd)
             {
                 Destroy(rd);
@@ -879,11 +879,11 @@ public class ArrowEvent : MonoBehaviour
         }   
         else
         {
-            player = Instantiate(Resources.Load(path), Vector3.zero, Quaternion.identity) as GameObject;
+            arrowObj = Instantiate(Resources.Load(path), Vector3.zero, Quaternion.identity) as GameObject;
         }
 
-        player.transform.parent = GameValues.Instance.ArrowObjects.transform;
-        player.transform.position = transform.position;
+        arrowObj.transform.parent = GameValues.Instance.ArrowObjects.transform;
+        arrowObj.transform.position = transform.position;
 
         Vector3 localEuler;
         if (_type == EArrowDirectionType.Forward)
@@ -913,7 +913,7 @@ public class ArrowEvent : MonoBehaviour
                     zz = zz + Random.Range(-0.5f, 0.5f);
                 }
 
-                player.transform.position = new Vector3(xx, yy, zz);
+                arrowObj.transform.position = new Vector3(xx, yy, zz);
                 break;
             case EArrowDirectionType.ForwardUp:
                 localEuler = new Vector3(localEuler.x, localEuler.y - 45, localEuler.z);
@@ -926,24 +926,24 @@ public class ArrowEvent : MonoBehaviour
                 // Side volleys are spread 0.3 apart and centred on the shooter. With 3 arrows the
                 // offsets are 0.3, 0, -0.3.
                 float yy1 = (backwardCount - 1) * 0.3f / 2f - 0.3f * index;
-                player.transform.localPosition = new Vector3(player.transform.localPosition.x, player.transform.localPosition.y, player.transform.localPosition.z + (yy1));
+                arrowObj.transform.localPosition = new Vector3(arrowObj.transform.localPosition.x, arrowObj.transform.localPosition.y, arrowObj.transform.localPosition.z + (yy1));
                 break;
             case EArrowDirectionType.Up:
                 localEuler = new Vector3(localEuler.x, localEuler.y - 90, localEuler.z);
                 float yy2 = (upCount - 1) * 0.3f / 2f - 0.3f * index;
-                player.transform.localPosition = new Vector3(player.transform.localPosition.x + (yy2), player.transform.localPosition.y, player.transform.localPosition.z);
+                arrowObj.transform.localPosition = new Vector3(arrowObj.transform.localPosition.x + (yy2), arrowObj.transform.localPosition.y, arrowObj.transform.localPosition.z);
                 break;
             case EArrowDirectionType.Down:
                 localEuler = new Vector3(localEuler.x, localEuler.y + 90, localEuler.z);
                 float yy3 = (downCount - 1) * 0.3f / 2f - 0.3f * index;
-                player.transform.localPosition = new Vector3(player.transform.localPosition.x + yy3, player.transform.localPosition.y, player.transform.localPosition.z);
+                arrowObj.transform.localPosition = new Vector3(arrowObj.transform.localPosition.x + yy3, arrowObj.transform.localPosition.y, arrowObj.transform.localPosition.z);
                 break;
         }
 
-        player.transform.rotation = Quaternion.Euler(localEuler);
+        arrowObj.transform.rotation = Quaternion.Euler(localEuler);
   
 
-        ArrowController ac = player.GetComponent<ArrowController>();
+        ArrowController ac = arrowObj.GetComponent<ArrowController>();
         ac.setForce(GetComponent<PlayerEvent>().hitSpeed);
 
         ac.distance = m_playerEvent.distance;
@@ -951,9 +951,9 @@ public class ArrowEvent : MonoBehaviour
         if (_typePlayer == ESkillType.Change_Radial)
         {
             // Each radial spike is pushed 0.6 further along its own up axis: 0.6, 1.2, 1.8...
-            player.transform.Translate(0f, 0.6f * (radialNumber + 1), 0f);
+            arrowObj.transform.Translate(0f, 0.6f * (radialNumber + 1), 0f);
 
-            RadialDestroy radialDestroy = player.gameObject.AddComponent<RadialDestroy>();
+            RadialDestroy radialDestroy = arrowObj.gameObject.AddComponent<RadialDestroy>();
 
             if (SkillManager.Instance.m_SkillList.ContainsKey((int)_typePlayer))
             {
@@ -1193,7 +1193,7 @@ public class ArrowEvent : MonoBehaviour
             {
                 Transform tt = arrow[i];
                 tt.localPosition = new Vector3(0, -0.3f, 0);
-                float a1 = 18f - (float)(arrow.Count / 1);
+                float a1 = 18f - (arrow.Count / 1);
                 float _a = (arrow.Count - 1) * a1 / 2f - a1 * i;
                 tt.localRotation = Quaternion.Euler(0, 0, _a);
                 tt.Translate(new Vector3(0, 1f, 0f) * 0.8f * scaleRatio);
@@ -1236,7 +1236,7 @@ public class ArrowEvent : MonoBehaviour
             {
                 Transform tt = arrow[i];
                 tt.localPosition = Vector3.zero;
-                float a1 = 20f - (float)(forwardCount / 1);
+                float a1 = 20f - (forwardCount / 1);
                 float _a = (forwardCount - 1) * a1 / 2f - a1 * i;
                 tt.localRotation = Quaternion.Euler(0, 0, _a);
                 tt.Translate(new Vector3(0f, 1f, 0f) * max_distace * scaleRatio);
@@ -1251,7 +1251,7 @@ public class ArrowEvent : MonoBehaviour
         {
             Transform tt = arrow[i];
             tt.localPosition = Vector3.zero;
-            float a1 = 20f - (float)(backwardCount / 1);
+            float a1 = 20f - (backwardCount / 1);
 
             float _a = (backwardCount - 1) * a1 / 2f - a1 * (i - total);
             tt.localRotation = Quaternion.Euler(0, 0, _a + 180);
@@ -1287,7 +1287,7 @@ public class ArrowEvent : MonoBehaviour
             Transform tt = arrow[i];
             tt.localPosition = Vector3.zero;
             // The up and down fan steps use backwardCount, not their own count.
-            float a1 = 20f - (float)(backwardCount / 1);
+            float a1 = 20f - (backwardCount / 1);
 
             float _a = (upCount - 1) * a1 / 2f - a1 * (i - total);
             tt.localRotation = Quaternion.Euler(0, 0, _a + 90);
@@ -1302,7 +1302,7 @@ public class ArrowEvent : MonoBehaviour
         {
             Transform tt = arrow[i];
             tt.localPosition = Vector3.zero;
-            float a1 = 20f - (float)(backwardCount / 1);
+            float a1 = 20f - (backwardCount / 1);
 
             float _a = (downCount - 1) * a1 / 2f - a1 * (i - total);
             tt.localRotation = Quaternion.Euler(0, 0, _a - 90);
@@ -1387,7 +1387,7 @@ public class ArrowEvent : MonoBehaviour
         }
         arrow.Clear();
 
-        string pp = "prefab/arrow/arrow_fire";
+        string path = "prefab/arrow/arrow_fire";
         switch (meleeType)
         {
             case ESkillType.Melee_Fire:
@@ -1397,7 +1397,7 @@ public class ArrowEvent : MonoBehaviour
                 }
                 break;
             case ESkillType.Melee_LightSaber:
-                pp = "player/zhuangbei/char_guangjian";
+                path = "player/zhuangbei/char_guangjian";
                 if (jiantou && jiantou.gameObject.activeSelf)
                 {
                     jiantou.gameObject.SetActive(false);
@@ -1409,7 +1409,7 @@ public class ArrowEvent : MonoBehaviour
 
         for (int i = 0; i < total; i++)
         {
-            GameObject tt = Instantiate((Resources.Load(pp))) as GameObject;
+            GameObject tt = Instantiate((Resources.Load(path))) as GameObject;
             ArrowController ac = tt.transform.GetComponent<ArrowController>();
             ac.hit = m_playerEvent.hit;
             ac.setPlayer(transform);

@@ -94,8 +94,8 @@ public class SkillPanelManager : MonoBehaviour {
 		UIManager.PopUI ();
 	}
 
-	private string getTitle (int num) {
-		return "Habilidades (" + num.ToString () + "/" + pageNumber.ToString () + ")";
+	private string getTitle (int page) {
+		return "Habilidades (" + page.ToString () + "/" + pageNumber.ToString () + ")";
 	}
 
 	private void showCurrentPage () {

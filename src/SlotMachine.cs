@@ -63,8 +63,8 @@ public class SlotMachine : MonoBehaviour
 
       GameObject line = new GameObject();
       line.transform.parent = arena.transform;
-      Line line1 = line.AddComponent<Line>();
-      line1.idx = i;
+      Line lineScript = line.AddComponent<Line>();
+      lineScript.idx = i;
       Transform l = line.transform;
       lines[i] = l;
       l.parent = arena.transform;
@@ -76,12 +76,12 @@ public class SlotMachine : MonoBehaviour
       l.localScale = Vector3.one;
       line.name = "Line" + (i + 1).ToString("000");
 
-      line1.items = new Tile[PayData.totalCell];
+      lineScript.items = new Tile[PayData.totalCell];
       for (int j = 0; j < PayData.totalCell; j++)
       {
-        GameObject ball = (GameObject)GameObject.Instantiate(cellItemPrefab);
+        GameObject ball = GameObject.Instantiate(cellItemPrefab);
         ball.name = "Tile" + (j + 1).ToString("000");
-        Transform ball1 = ball.transform;
+        Transform ballTransform = ball.transform;
         Tile Tile = ball.GetComponent<Tile>();
         // 用老虎机的实例初始化
         Tile.slotMachine = this;
@@ -100,20 +100,20 @@ public class SlotMachine : MonoBehaviour
         }
         int ra = 1;
         Tile.SetTileType(ra);
-        Tile.lineScript = line1;
+        Tile.lineScript = lineScript;
         // 一行里添加一个小人
-        line1.items[j] = Tile;
+        lineScript.items[j] = Tile;
         // 小人id
         Tile.idx = j;
         // 父节点就是每一行的个数
-        ball1.parent = l;
+        ballTransform.parent = l;
         // Tiles stack at y = 390, 260, 130 for j = 0, 1, 2.
-        ball1.localPosition = new Vector3(0, 390 * screen - j * 130 * screen, 0);
-        ball1.localScale = Vector3.one;
-        ball1.localRotation = Quaternion.identity;
+        ballTransform.localPosition = new Vector3(0, 390 * screen - j * 130 * screen, 0);
+        ballTransform.localScale = Vector3.one;
+        ballTransform.localRotation = Quaternion.identity;
       }
-      line1.idx = i;
-      lineList[i] = line1;
+      lineScript.idx = i;
+      lineList[i] = lineScript;
     }
     //arena end
 

@@ -292,7 +292,7 @@ public class SkillController : MonoBehaviour
 			effectObj2.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
 			effectObj2.transform.localScale = Vector3.one;
 			// Any previous static shield effect is destroyed, so only one stays attached.
-			if ((bool)m_playerEvent.staticdun)
+			if (m_playerEvent.staticdun)
 			{
 				UnityEngine.Object.Destroy(m_playerEvent.staticdun);
 			}
@@ -587,21 +587,21 @@ public class SkillController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Key 98 is paired with Melee_LightSaber and key 99 with Melee_Sickle. Dropping either one
-	/// clears the melee state before the skill returns to the pool.
+	/// Dropping Melee_LightSaber or Melee_Sickle clears the melee state before the skill returns to
+	/// the pool.
 	/// </summary>
 	private void removeChangeMelee(ESkillType _type)
 	{
-		if (_type != ESkillType.Melee_LightSaber && m_currentSkillList.ContainsKey(98))
+		if (_type != ESkillType.Melee_LightSaber && m_currentSkillList.ContainsKey((int)ESkillType.Melee_LightSaber))
 		{
-			m_currentSkillList.Remove(98);
+			m_currentSkillList.Remove((int)ESkillType.Melee_LightSaber);
 			m_arrowEvent.isMelee = false;
 			m_arrowEvent.meleeType = ESkillType.TYPE_END;
 			addToRandom(ESkillType.Melee_LightSaber);
 		}
-		if (_type != ESkillType.Melee_Sickle && m_currentSkillList.ContainsKey(99))
+		if (_type != ESkillType.Melee_Sickle && m_currentSkillList.ContainsKey((int)ESkillType.Melee_Sickle))
 		{
-			m_currentSkillList.Remove(99);
+			m_currentSkillList.Remove((int)ESkillType.Melee_Sickle);
 			m_arrowEvent.isMelee = false;
 			m_arrowEvent.meleeType = ESkillType.TYPE_END;
 			addToRandom(ESkillType.Melee_Sickle);
@@ -777,19 +777,20 @@ public class SkillController : MonoBehaviour
 			m_playerEvent.hitSpeed *= item.Value.ModiArrowSpeed;
 			m_playerEvent.moveSpeed *= item.Value.ModiSpeed;
 		}
-		// Skills 72, 502 and 503 scale hitted by their value1. This happens after hitted was reset
-		// to hittedInit and after the eHot arena factor of 0.65 was applied.
-		if (m_currentSkillList.ContainsKey(72))
+		// Special_NoBurden, ArenaLow_Garment and ArenaLow_Garment1 scale hitted by their value1. This
+		// happens after hitted was reset to hittedInit and after the eHot arena factor of 0.65 was
+		// applied.
+		if (m_currentSkillList.ContainsKey((int)ESkillType.Special_NoBurden))
 		{
-			m_playerEvent.hitted *= m_currentSkillList[72].value1;
+			m_playerEvent.hitted *= m_currentSkillList[(int)ESkillType.Special_NoBurden].value1;
 		}
-		if (m_currentSkillList.ContainsKey(502))
+		if (m_currentSkillList.ContainsKey((int)ESkillType.ArenaLow_Garment))
 		{
-			m_playerEvent.hitted *= m_currentSkillList[502].value1;
+			m_playerEvent.hitted *= m_currentSkillList[(int)ESkillType.ArenaLow_Garment].value1;
 		}
-		if (m_currentSkillList.ContainsKey(503))
+		if (m_currentSkillList.ContainsKey((int)ESkillType.ArenaLow_Garment1))
 		{
-			m_playerEvent.hitted *= m_currentSkillList[503].value1;
+			m_playerEvent.hitted *= m_currentSkillList[(int)ESkillType.ArenaLow_Garment1].value1;
 		}
 		// Movement speed is capped at 7.5 after all multipliers, and the joystick receives the
 		// capped value.
