@@ -23,23 +23,23 @@ public class ChooseSkinPanelManager : MonoBehaviour {
 			for (int i = 0; i < skinListCoinfigData.Count; i++) {
 				
 				SkinItemConfig data = skinListCoinfigData [i];
-				GameObject obj = NGUITools.AddChild (grid.gameObject, Resources.Load ("prefab/Skins/item_skin") as GameObject);
+				GameObject item = NGUITools.AddChild (grid.gameObject, Resources.Load ("prefab/Skins/item_skin") as GameObject);
 				// The item is named by its id; the select callback matches ChooseSkinItems by this
 				// name and parses it back into the saved skin id.
-				obj.name = "" + data.id;
-				UILabel name = obj.transform.FindChild ("name").gameObject.GetComponent<UILabel> ();
+				item.name = "" + data.id;
+				UILabel name = item.transform.FindChild ("name").gameObject.GetComponent<UILabel> ();
 				if (name != null) {
 					name.text = data.name;
 				}
-				UILabel des = obj.transform.FindChild ("des").gameObject.GetComponent<UILabel> ();
+				UILabel des = item.transform.FindChild ("des").gameObject.GetComponent<UILabel> ();
 				if (des != null) {
 					des.text = data.skinDes;
 				}
-				UISprite herosprite = obj.transform.FindChild ("herosprite").gameObject.GetComponent<UISprite> ();
+				UISprite herosprite = item.transform.FindChild ("herosprite").gameObject.GetComponent<UISprite> ();
 				if (herosprite != null) {
 					herosprite.spriteName = data.skinId;
 				}
-				Transform hps = obj.transform.FindChild ("hps");
+				Transform hps = item.transform.FindChild ("hps");
 				if (hps) {
 					// Removes hp cells from cell7 downward, so hp 5 removes cell7 and cell6, and
 					// hp 7 removes none.
@@ -49,7 +49,7 @@ public class ChooseSkinPanelManager : MonoBehaviour {
 					}
 				}
 
-				Transform skills = obj.transform.FindChild ("skills");
+				Transform skills = item.transform.FindChild ("skills");
 				//技能标题
 				Transform skill_title = skills.FindChild("skill_title");
 				if(skill_title){
@@ -59,8 +59,8 @@ public class ChooseSkinPanelManager : MonoBehaviour {
 				if(dicSkill != null){
 					string[] skillIds = data.skillIds.Split (',');
 					if (skills) {
-						int temp =0;
-						// temp counts every non-empty id, even ones missing from the table, so
+						int skillCount =0;
+						// skillCount counts every non-empty id, even ones missing from the table, so
 						// slot numbers follow the id list order.
 						foreach (string str in skillIds) {
 							if(str == string.Empty){
@@ -68,27 +68,27 @@ public class ChooseSkinPanelManager : MonoBehaviour {
 							}
 							
 							if (dicSkill.ContainsKey (int.Parse (str))) {
-								UISprite skillIcon = skills.FindChild("skillicon"+(temp+1)).gameObject.GetComponent<UISprite>();
+								UISprite skillIcon = skills.FindChild("skillicon"+(skillCount+1)).gameObject.GetComponent<UISprite>();
 								if(skillIcon != null){
 									skillIcon.spriteName = dicSkill [int.Parse (str)].icon;
 								}						
 							}
-							temp++;
+							skillCount++;
 						}
 						//补充技能空
 						
-						for(int j = 0;j<(3-temp);j++){
+						for(int j = 0;j<(3-skillCount);j++){
 							Transform cell = skills.FindChild("skillicon"+(3-j));
 							NGUITools.Destroy(cell.gameObject);
 						}	
 						// With no skills, the hero sprite and heroshow move right by 40; hps moves
 						// by 35 only for skin 1.
-						if(temp == 0){
+						if(skillCount == 0){
 							//向右移动偏移
 							if(herosprite !=null){
 								herosprite.transform.localPosition = new Vector3(herosprite.transform.localPosition.x+40,herosprite.transform.localPosition.y,herosprite.transform.localPosition.z);
 							}
-							UISprite heroshow = obj.transform.FindChild ("heroshow").gameObject.GetComponent<UISprite> ();
+							UISprite heroshow = item.transform.FindChild ("heroshow").gameObject.GetComponent<UISprite> ();
 							if (heroshow != null) {
 								heroshow.transform.localPosition = new Vector3(heroshow.transform.localPosition.x+40,heroshow.transform.localPosition.y,heroshow.transform.localPosition.z);								
 							}
@@ -99,7 +99,7 @@ public class ChooseSkinPanelManager : MonoBehaviour {
 					
 				}
 				     
-                Transform chooseButton = obj.transform.FindChild("chooseButton");
+                Transform chooseButton = item.transform.FindChild("chooseButton");
                 if (chooseButton)
                 {
 					// An item is either the current skin (check mark, yellow background, no
@@ -108,16 +108,16 @@ public class ChooseSkinPanelManager : MonoBehaviour {
 					if(data.id == Singleton<UserDataManager>.Instance.getSkinId()){
 						//选中
 						if(startAtlas){
-							UISprite checkWhite = NGUITools.AddSprite(obj,startAtlas,"checkWhite",100);
+							UISprite checkWhite = NGUITools.AddSprite(item,startAtlas,"checkWhite",100);
 							checkWhite.name = "checkWhite";
 							checkWhite.transform.localPosition = chooseButton.transform.localPosition;
 						}
 						chooseButton.gameObject.SetActive(false);
-						currentSkinObj = obj;
+						currentSkinObj = item;
 						if(des != null){
 							des.gameObject.SetActive(false);
 						}
-						UISprite itembg = obj.transform.FindChild("bg").gameObject.GetComponent<UISprite>();
+						UISprite itembg = item.transform.FindChild("bg").gameObject.GetComponent<UISprite>();
 						if(itembg){
 							itembg.spriteName = "chooseSkinPanel_yellowbg";
 						}
@@ -125,7 +125,7 @@ public class ChooseSkinPanelManager : MonoBehaviour {
 						if(ChooseSkinItems == null){
 							ChooseSkinItems = new List<GameObject>();
 						}
-						ChooseSkinItems.Add(obj);
+						ChooseSkinItems.Add(item);
 						UIEventListener.Get(chooseButton.gameObject).onClick = selectSkinItemButtonCallback;
 						if(des != null){
 							des.gameObject.SetActive(false);
@@ -134,7 +134,7 @@ public class ChooseSkinPanelManager : MonoBehaviour {
 						if(NotChooseSkinItems == null){
 							NotChooseSkinItems = new List<GameObject>();
 						}
-						NotChooseSkinItems.Add(obj);
+						NotChooseSkinItems.Add(item);
 	                	chooseButton.gameObject.SetActive(false);
 					}
                 }

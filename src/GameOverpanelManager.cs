@@ -29,7 +29,7 @@ public class GameOverpanelManager : MonoBehaviour {
 		if (Singleton<GameValues>.Instance.OnNet) {
 			initscore = initscore / Singleton<AgeManager>.Instance.onNetTimes;
 		}
-		initscore = initscore / (int)Singleton<AgeManager>.Instance.getArenaTimes();
+		initscore = initscore / Singleton<AgeManager>.Instance.getArenaTimes();
 	    // Each time this panel starts, one game is counted for the current arena and saved.
 	    Singleton<UserDataManager>.Instance.arenaData.arenaList[(int) Singleton<AgeManager>.Instance.arenaType].gameNumber++;
 		Singleton<UserDataManager>.Instance.SaveArenaData();

@@ -399,8 +399,7 @@ public class GameValues : Singleton<GameValues> {
 				return 1;
 			}
 		}
-		int retval = y.score.CompareTo(x.score);
-		return retval;
+		return y.score.CompareTo(x.score);
 	}
 
     public static int CompareScoreClass(ScoreClass x, ScoreClass y)
@@ -416,8 +415,7 @@ public class GameValues : Singleton<GameValues> {
                 return 1;
             }
         }
-        int retval = y.score.CompareTo(x.score);
-        return retval;
+        return y.score.CompareTo(x.score);
     }
 
     /// <summary>
@@ -445,11 +443,11 @@ public class GameValues : Singleton<GameValues> {
         int k = Singleton<AIManager>.Instance.m_AIList.Count;
         for (int i = 0; i < k; i++)
         {
-            GameObject obj = Singleton<AIManager>.Instance.m_AIList[i];
+            GameObject ai = Singleton<AIManager>.Instance.m_AIList[i];
             ScoreClass score = new ScoreClass();
-            score.obj = obj;
-            score.name = obj.transform.name;
-            score.score = obj.transform.GetComponent<SkillController>().totalCount;
+            score.obj = ai;
+            score.name = ai.transform.name;
+            score.score = ai.transform.GetComponent<SkillController>().totalCount;
             scoreList.Add(score);
         }
 

@@ -63,22 +63,22 @@ public class GuideManager : Singleton<GuideManager>
         }
         // The guide player uses skin 1 and the cached nickname, not the user's saved skin. It is
         // parented to GuideUI so DestroyChildren in overGuide removes it.
-        GameObject obj = Instantiate(Resources.Load("player/player0")) as GameObject;
+        GameObject guidePlayer = Instantiate(Resources.Load("player/player0")) as GameObject;
         int skinId = 1;
         string path = "player/skin/pp" + skinId;
         GameObject uiobj = Instantiate(Resources.Load(path)) as GameObject;
-        uiobj.transform.parent = obj.transform;
+        uiobj.transform.parent = guidePlayer.transform;
         uiobj.transform.localPosition = new Vector3(0, -1, 0);
         uiobj.transform.name = "pp";
-        PlayerEvent playerEvent = obj.GetComponent<PlayerEvent>();
+        PlayerEvent playerEvent = guidePlayer.GetComponent<PlayerEvent>();
         playerEvent.initBody();
         playerEvent.playerType = EPlayerType.ePlayer;
         playerEvent.setName(Singleton<TempNetData>.Instance.nickName);
         playerEvent.skinId = skinId;
-        obj.GetComponent<CheckController>().check();
-        obj.transform.parent = Singleton<GameValues>.Instance.GuideUI.transform;
-        obj.transform.localPosition = new Vector3(-3f, obj.transform.localPosition.y, 0);
-        Singleton<GameValues>.Instance.player = obj;
+        guidePlayer.GetComponent<CheckController>().check();
+        guidePlayer.transform.parent = Singleton<GameValues>.Instance.GuideUI.transform;
+        guidePlayer.transform.localPosition = new Vector3(-3f, guidePlayer.transform.localPosition.y, 0);
+        Singleton<GameValues>.Instance.player = guidePlayer;
         Singleton<GameValues>.Instance.moveJoy.GetComponent<EasyJoystick>().XAxisTransform = Singleton<GameValues>.Instance.player.transform;
         Singleton<GameValues>.Instance.moveJoy.GetComponent<EasyJoystick>().YAxisTransform = Singleton<GameValues>.Instance.player.transform;
 
@@ -130,26 +130,26 @@ public class GuideManager : Singleton<GuideManager>
         // The player is moved back to its guide1 start, wherever step one left it.
         Singleton<GameValues>.Instance.player.transform.localPosition = new Vector3(-3f, Singleton<GameValues>.Instance.player.transform.localPosition.y, 0);
         Singleton<GameValues>.Instance.arrowJoy.GetComponent<EasyJoystick>().enabled = true;
-        GameObject obj = Instantiate(Resources.Load("player/player0")) as GameObject;
+        GameObject opponent = Instantiate(Resources.Load("player/player0")) as GameObject;
         int skinId = 1;
         string path = "player/skin/pp" + skinId;
         GameObject uiobj = Instantiate(Resources.Load(path)) as GameObject;
-        uiobj.transform.parent = obj.transform;
+        uiobj.transform.parent = opponent.transform;
         uiobj.transform.localPosition = new Vector3(0, -1, 0);
         uiobj.transform.name = "pp";
-        PlayerEvent playerEvent = obj.transform.GetComponent<PlayerEvent>();
+        PlayerEvent playerEvent = opponent.transform.GetComponent<PlayerEvent>();
         playerEvent.initBody();
         playerEvent.playerType = EPlayerType.eAI;
         playerEvent.skinId = skinId;
         playerEvent.setName(Singleton<GameValues>.Instance.getRandomName());
-        obj.GetComponent<CheckController>().check();
-        obj.transform.parent = Singleton<GameValues>.Instance.GuideUI.transform;
-        obj.transform.localPosition = new Vector3(3f, 1.14f, 0);
+        opponent.GetComponent<CheckController>().check();
+        opponent.transform.parent = Singleton<GameValues>.Instance.GuideUI.transform;
+        opponent.transform.localPosition = new Vector3(3f, 1.14f, 0);
         // The opponent is added to the AI list so that the arrow and leaderboard code treat it
         // like a normal AI.
-        obj.transform.GetComponent<HPController>().guideHP();
-        obj.AddComponent<GuideController>();
-        npc = obj;
+        opponent.transform.GetComponent<HPController>().guideHP();
+        opponent.AddComponent<GuideController>();
+        npc = opponent;
         Singleton<AIManager>.Instance.m_AIList.Add(npc);
 
 

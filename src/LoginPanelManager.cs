@@ -206,7 +206,7 @@ public class LoginPanelManager : MonoBehaviour {
 		// AgeManager has to hold the current arena before updateUILockState reads the arena colour
 		// and unlock state.
 		Singleton<AgeManager>.Instance.arenaType = (EArenaType)arenaIndex;
-		if(Singleton<UserDataManager>.Instance.arenaData.arenaList[1].gameNumber >= 1)
+		if(Singleton<UserDataManager>.Instance.arenaData.arenaList[(int)EArenaType.eLow].gameNumber >= 1)
 		{
 			if(arenaIndex == minArenaIndex)
 			{
@@ -238,8 +238,8 @@ public class LoginPanelManager : MonoBehaviour {
 
 		// Scale factor against a 1280x720 layout, taking the smaller axis. Example: on 1920x1080
 		// both ratios are 1.5, so the rate button ends up 135 units right of the settings button.
-		float screenWidth = (float)((float)Screen.width / (float)( 1280.0 / (float)(100 / 100.0)));
-		float screenHeight = (float)((float)Screen.height / (float)( 720.0 / (float)(100 / 100.0)));
+		float screenWidth = (float)Screen.width / (float)( 1280.0 / (100 / 100.0));
+		float screenHeight = (float)Screen.height / (float)( 720.0 / (100 / 100.0));
 		float scale = Mathf.Min (screenWidth, screenHeight);
 		rateButton.transform.parent.localPosition = new Vector3(vsSetting.x + scale*90.0f,vsSetting.y,vsSetting.z);
 		updateSoundBtnImg ();
@@ -305,36 +305,36 @@ public class LoginPanelManager : MonoBehaviour {
 			{
 				switch(arenaIndex)
 				{
-				case 2:
+				case (int)EArenaType.eHeigh:
 					nextArenaUnlockSkillLabel.text = " +5 MAPAS +30 Habilidades";
 					string lock_con2 = "Melhor pontuação chegar   ";
 					UserArenaData userArenaData2 = Singleton<UserDataManager>.Instance.GetArenaData();
 					// Arena 2 progress is the higher of arena 1's offline and online best scores,
 					// shown against 2500.
-					float killcon = userArenaData2.arenaList[1].maxofflineScore;
-					if(killcon < userArenaData2.arenaList[1].maxonlineScore)
+					float killcon = userArenaData2.arenaList[(int)EArenaType.eLow].maxofflineScore;
+					if(killcon < userArenaData2.arenaList[(int)EArenaType.eLow].maxonlineScore)
 					{
-						killcon = userArenaData2.arenaList[1].maxonlineScore;
+						killcon = userArenaData2.arenaList[(int)EArenaType.eLow].maxonlineScore;
 					}
 					// The bracketed hex codes are NGUI colour tags; [-] closes the most recent
 					// colour.
 					lock_con.text = "[575454]"+ lock_con2 + "[-][35BF15]"+killcon+"[-][575454]/2500[-]";
 					break;
-				case 3:
+				case (int)EArenaType.eHot:
 					nextArenaUnlockSkillLabel.text = "Infinito Emissão contínua";
-					string lock_con3 = Singleton<LanguageManager>.Instance.getLanguageByTID(Singleton<AgeManager>.Instance.getArenaTidByType(2))+" Matar o número   ";
+					string lock_con3 = Singleton<LanguageManager>.Instance.getLanguageByTID(Singleton<AgeManager>.Instance.getArenaTidByType((int)EArenaType.eHeigh))+" Matar o número   ";
 					UserArenaData userArenaData1 = Singleton<UserDataManager>.Instance.GetArenaData();
 					// Arena 3 progress is the total of arena 2's offline and online kills, shown
 					// against 200. Example: 120 offline plus 50 online shows 170/200.
-					float killcon1 = userArenaData1.arenaList[2].killoffline+userArenaData1.arenaList[2].killonline;
+					float killcon1 = userArenaData1.arenaList[(int)EArenaType.eHeigh].killoffline+userArenaData1.arenaList[(int)EArenaType.eHeigh].killonline;
 					lock_con.text = "[575454]"+ lock_con3 + "[-][35BF15]"+killcon1+"[-][575454]/200[-]";
 					break;
-				case 4:
+				case (int)EArenaType.eDark:
 					nextArenaUnlockSkillLabel.text = "Use lanterna iluminar a Frente";
-					string lock_con4 = Singleton<LanguageManager>.Instance.getLanguageByTID(Singleton<AgeManager>.Instance.getArenaTidByType(3))+"Matar o número";
+					string lock_con4 = Singleton<LanguageManager>.Instance.getLanguageByTID(Singleton<AgeManager>.Instance.getArenaTidByType((int)EArenaType.eHot))+"Matar o número";
 					UserArenaData userArenaData = Singleton<UserDataManager>.Instance.GetArenaData();
 					// Arena 4 uses the same rule on arena 3's kills, against 300.
-					float killcon2 = userArenaData.arenaList[3].killoffline+userArenaData.arenaList[3].killonline;
+					float killcon2 = userArenaData.arenaList[(int)EArenaType.eHot].killoffline+userArenaData.arenaList[(int)EArenaType.eHot].killonline;
 					lock_con.text = "[575454]"+ lock_con4 + "[-]   [35BF15]"+killcon2+"[-][575454]/300[-]";
 					break;
 				}
@@ -358,9 +358,8 @@ public class LoginPanelManager : MonoBehaviour {
 	public void OnStartButtonClick()
 	{
 		Singleton<AudioManager>.Instance.playButton();
-		string tt = inputItem.value;
 		
-		if(tt.Length == 0)
+		if(inputItem.value.Length == 0)
 		{
 			GameObject tipsObj = Instantiate( (Resources.Load("prefab/Tips/tips1")) ) as GameObject;
 			tipsObj.transform.parent = Singleton<GameValues>.Instance.UITipsPanel.transform;
@@ -540,8 +539,7 @@ public class LoginPanelManager : MonoBehaviour {
 	public void OnChangeNameButton()
 	{
 		Singleton<AudioManager>.Instance.playButton();
-		string ssData = Singleton<GameValues>.Instance.getRandomName();
-		inputItem.value = ssData;
+		inputItem.value = Singleton<GameValues>.Instance.getRandomName();
 	}
 
 	void updateTest()

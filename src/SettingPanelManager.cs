@@ -25,8 +25,8 @@ public class SettingPanelManager : MonoBehaviour {
 			// missing one would make FindChild return null and throw.
 			for(int n=0; n<6; ++n)
 			{
-				GameObject obj = languageParentNodes.transform.FindChild("language"+(n+1)).gameObject;
-				UIEventListener.Get(obj).onClick = this.selectLanguageCallback;
+				GameObject languageButton = languageParentNodes.transform.FindChild("language"+(n+1)).gameObject;
+				UIEventListener.Get(languageButton).onClick = this.selectLanguageCallback;
 			}
 		}
       	else
@@ -37,13 +37,13 @@ public class SettingPanelManager : MonoBehaviour {
 		// Simplified Chinese (language5) are mapped.
 		if(Singleton<LanguageManager>.Instance.getLanguageType()==SystemLanguage.ChineseSimplified)
 		{
-			GameObject obj = languageParentNodes.transform.FindChild("language"+(5)).gameObject;
-			selectLanguageCallback(obj);
+			GameObject languageButton = languageParentNodes.transform.FindChild("language"+(5)).gameObject;
+			selectLanguageCallback(languageButton);
 		}
 		else if(Singleton<LanguageManager>.Instance.getLanguageType()==SystemLanguage.English)
 		{
-			GameObject obj = languageParentNodes.transform.FindChild("language"+(1)).gameObject;
-			selectLanguageCallback(obj);
+			GameObject languageButton = languageParentNodes.transform.FindChild("language"+(1)).gameObject;
+			selectLanguageCallback(languageButton);
 		}
 
 	}

@@ -53,11 +53,11 @@ public class TipsController : MonoBehaviour {
 			label1 = transform.Find("Label").GetComponent<UILabel>();
 			label1.gameObject.SetActive(true);
 
-			string text = con.Substring(0, index);
-			string text1 = con.Substring(index);
+			string firstPart = con.Substring(0, index);
+			string secondPart = con.Substring(index);
 
-			label.text = "[1abcf1]" + Singleton<SkillManager>.Instance.m_skillContent[contentId].name + "[-]:" + text;
-			label1.text = text1;
+			label.text = "[1abcf1]" + Singleton<SkillManager>.Instance.m_skillContent[contentId].name + "[-]:" + firstPart;
+			label1.text = secondPart;
 
 			sprite.width = label.width + addwidth;
 			// The background is made taller to hold the second line.

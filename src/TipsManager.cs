@@ -44,16 +44,16 @@ public class TipsManager : Singleton<TipsManager> {
 				GameObject prefab = (GameObject)GameObject.Instantiate (Resources.Load ("prefab/Tips/tips"));
 				prefab.transform.parent = Singleton<GameValues>.Instance.UITipsPanel.transform;
 				prefab.transform.localPosition = tipPosition;
-				TipData temp = tipsSkill.Peek ();
-				temp.obj = prefab;
-				prefab.GetComponent<TipsController>().setSkill(temp.skillId);
+				TipData next = tipsSkill.Peek ();
+				next.obj = prefab;
+				prefab.GetComponent<TipsController>().setSkill(next.skillId);
 			} else if (tipsDefeat.Count > 0) {
 				GameObject prefab = (GameObject)GameObject.Instantiate (Resources.Load ("prefab/Tips/tips"));
 				prefab.transform.parent = Singleton<GameValues>.Instance.UITipsPanel.transform;
 				prefab.transform.localPosition = tipPosition;
-				TipData temp = tipsDefeat.Peek ();
-				temp.obj = prefab;
-				prefab.GetComponent<TipsController>().setDefeated(temp.name1, temp.name2);
+				TipData next = tipsDefeat.Peek ();
+				next.obj = prefab;
+				prefab.GetComponent<TipsController>().setDefeated(next.name1, next.name2);
 			}
 		}
 	}
@@ -70,16 +70,16 @@ public class TipsManager : Singleton<TipsManager> {
 				GameObject prefab = (GameObject)GameObject.Instantiate (Resources.Load ("prefab/Tips/tips"));
 				prefab.transform.parent = Singleton<GameValues>.Instance.UITipsPanel.transform;
 				prefab.transform.localPosition = tipPosition;
-				TipData temp = tipsSkill.Peek ();
-				temp.obj = prefab;
-				prefab.GetComponent<TipsController>().setSkill(temp.skillId);
+				TipData next = tipsSkill.Peek ();
+				next.obj = prefab;
+				prefab.GetComponent<TipsController>().setSkill(next.skillId);
 			} else if (tipsDefeat.Count > 0) {
 				GameObject prefab = (GameObject)GameObject.Instantiate (Resources.Load ("prefab/Tips/tips"));
 				prefab.transform.parent = Singleton<GameValues>.Instance.UITipsPanel.transform;
 				prefab.transform.localPosition = tipPosition;
-				TipData temp = tipsDefeat.Peek ();
-				temp.obj = prefab;
-				prefab.GetComponent<TipsController>().setDefeated(temp.name1, temp.name2);
+				TipData next = tipsDefeat.Peek ();
+				next.obj = prefab;
+				prefab.GetComponent<TipsController>().setDefeated(next.name1, next.name2);
 			}
 		}
 	}
@@ -92,16 +92,16 @@ public class TipsManager : Singleton<TipsManager> {
 			prefab.transform.parent = Singleton<GameValues>.Instance.UITipsPanel.transform;
 			prefab.transform.localPosition = tipPosition;
 			prefab.GetComponent<TipsController>().setSkill(skillId);
-			TipData temp = new TipData();
-			temp.type = TipType.ETip_Skill;
-			temp.skillId = skillId;
-			temp.obj = prefab;
-			tipsSkill.Enqueue(temp);
+			TipData tip = new TipData();
+			tip.type = TipType.ETip_Skill;
+			tip.skillId = skillId;
+			tip.obj = prefab;
+			tipsSkill.Enqueue(tip);
 		} else {
-			TipData temp = new TipData();
-			temp.type = TipType.ETip_Skill;
-			temp.skillId = skillId;
-			tipsSkill.Enqueue(temp);
+			TipData tip = new TipData();
+			tip.type = TipType.ETip_Skill;
+			tip.skillId = skillId;
+			tipsSkill.Enqueue(tip);
 		}
 	}
 
@@ -111,18 +111,18 @@ public class TipsManager : Singleton<TipsManager> {
 			prefab.transform.parent = Singleton<GameValues>.Instance.UITipsPanel.transform;
 			prefab.transform.localPosition = tipPosition;
 			prefab.GetComponent<TipsController>().setDefeated(name1, name2);
-			TipData temp = new TipData();
-			temp.type = TipType.ETip_Defeat;
-			temp.name1 = name1;
-			temp.name2 = name2;
-			temp.obj = prefab;
-			tipsDefeat.Enqueue(temp);
+			TipData tip = new TipData();
+			tip.type = TipType.ETip_Defeat;
+			tip.name1 = name1;
+			tip.name2 = name2;
+			tip.obj = prefab;
+			tipsDefeat.Enqueue(tip);
 		} else {
-			TipData temp = new TipData();
-			temp.type = TipType.ETip_Defeat;
-			temp.name1 = name1;
-			temp.name2 = name2;
-			tipsDefeat.Enqueue(temp);
+			TipData tip = new TipData();
+			tip.type = TipType.ETip_Defeat;
+			tip.name1 = name1;
+			tip.name2 = name2;
+			tipsDefeat.Enqueue(tip);
 		}
 	}
 
@@ -142,12 +142,12 @@ public class TipsManager : Singleton<TipsManager> {
 	/// A one-off notice outside the queues; its background is 200 wider than the text.
 	/// </summary>
 	public void showTipOnce(string text, Vector3 pos) {
-		GameObject temp = (GameObject)GameObject.Instantiate(Resources.Load("prefab/Tips/tips1"));
-		temp.transform.parent = Singleton<GameValues>.Instance.UITipsPanel.transform;
-		temp.transform.localPosition = pos;
-		UILabel label = temp.GetComponent<UILabel>();
+		GameObject tipObj = (GameObject)GameObject.Instantiate(Resources.Load("prefab/Tips/tips1"));
+		tipObj.transform.parent = Singleton<GameValues>.Instance.UITipsPanel.transform;
+		tipObj.transform.localPosition = pos;
+		UILabel label = tipObj.GetComponent<UILabel>();
 		label.text = text;
-		UISprite bg = temp.transform.Find("bg").GetComponent<UISprite>();
+		UISprite bg = tipObj.transform.Find("bg").GetComponent<UISprite>();
 		bg.width = label.width + 200;
 	}
 }

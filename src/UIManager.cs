@@ -31,10 +31,10 @@ public class UIManager : MonoBehaviour {
 				}
 				Singleton<TempNetData>.Instance.gameState = GameState.E_Game_In_Start;
 				GameObject loginPanel = NGUITools.AddChild (Singleton<GameValues>.Instance.UIRoot, Resources.Load ("UIPanels/LoginPanel") as GameObject);
-				UIClass temp = new UIClass ();
-				temp.type = _type;
-				temp.obj = loginPanel;
-				m_stack.Push (temp);
+				UIClass loginClass = new UIClass ();
+				loginClass.type = _type;
+				loginClass.obj = loginPanel;
+				m_stack.Push (loginClass);
 				break;
 		// Reconnecting adds nothing to the stack.
 		case UIType.UI_Reconnecting:
@@ -44,10 +44,10 @@ public class UIManager : MonoBehaviour {
 					return ;
 				}
 				GameObject skillPanel = NGUITools.AddChild (Singleton<GameValues>.Instance.UIRoot, Resources.Load ("UIPanels/SkillListPanel") as GameObject);
-				UIClass temp3 = new UIClass ();
-				temp3.type = _type;
-				temp3.obj = skillPanel;
-				m_stack.Push (temp3);
+				UIClass skillListClass = new UIClass ();
+				skillListClass.type = _type;
+				skillListClass.obj = skillPanel;
+				m_stack.Push (skillListClass);
 				break;
 		case UIType.UI_ChooseSkinPanel:
 				if (!check (_type)) {
@@ -55,10 +55,10 @@ public class UIManager : MonoBehaviour {
 				}
 				Singleton<TempNetData>.Instance.gameState = GameState.E_Game_In_Start;
 				GameObject skinPanel = NGUITools.AddChild (Singleton<GameValues>.Instance.UIRoot, Resources.Load ("UIPanels/ChooseSkinPanel") as GameObject);
-				UIClass temp4 = new UIClass ();
-				temp4.type = _type;
-				temp4.obj = skinPanel;
-				m_stack.Push (temp4);
+				UIClass skinClass = new UIClass ();
+				skinClass.type = _type;
+				skinClass.obj = skinPanel;
+				m_stack.Push (skinClass);
 				break;
 		case UIType.UI_SettingPanel:
 				if (!check (_type)) {
@@ -66,10 +66,10 @@ public class UIManager : MonoBehaviour {
 				}
 				Singleton<TempNetData>.Instance.gameState = GameState.E_Game_In_Start;
 				GameObject settingPanel = NGUITools.AddChild (Singleton<GameValues>.Instance.UIRoot, Resources.Load ("UIPanels/SetingPanel") as GameObject);
-				UIClass tempsetting = new UIClass();
-				tempsetting.type = _type;
-				tempsetting.obj = settingPanel;
-				m_stack.Push (tempsetting);
+				UIClass settingClass = new UIClass();
+				settingClass.type = _type;
+				settingClass.obj = settingPanel;
+				m_stack.Push (settingClass);
 				break;
 		case UIType.UI_GameOver:
 				if (!check (_type)) {
@@ -110,8 +110,8 @@ public class UIManager : MonoBehaviour {
 
 	public static void PopUI () {
 		if (m_stack.Count > 0) {
-			UIClass arr = m_stack.Pop ();
-			GameObject.Destroy (arr.obj);
+			UIClass top = m_stack.Pop ();
+			GameObject.Destroy (top.obj);
 		}
 	}
 
