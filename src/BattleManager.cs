@@ -116,8 +116,7 @@ public class BattleManager : Singleton<BattleManager>
     {
 
 
-        bool isSend = isSendSocketData();
-        if (!isSend)
+        if (!isSendSocketData())
         {
             return ;
         }
@@ -128,10 +127,10 @@ public class BattleManager : Singleton<BattleManager>
             return ;
         }
 
-        long a = 0;
+        long parseStartTime = 0;
         if (Debugger.ifShowGUI)
         {
-            a = NetUtil.GetTimeStamp();
+            parseStartTime = NetUtil.GetTimeStamp();
         }
         // Only packets whose first two bytes match this header are parsed as hero lists; others
         // are dropped but still consumed.
@@ -143,7 +142,7 @@ public class BattleManager : Singleton<BattleManager>
 
         if (Debugger.ifShowGUI)
         {
-            TempNetData.Instance.jsonTime = NetUtil.GetTimeStamp()-a;
+            TempNetData.Instance.jsonTime = NetUtil.GetTimeStamp()-parseStartTime;
         }
 
         // Marks the packet handled so the same buffer is not parsed again next frame.

@@ -23,14 +23,14 @@ public class NetClassData
             ICollection<string> keys = entitiesJD.Keys;
             foreach (string key in keys)
             {
-                JsonData sendTypeJd = entitiesJD[key];
+                JsonData entityJd = entitiesJD[key];
                 // Entity keys have the form "type.id"; only the part before the first dot picks
                 // the entity kind, and a non-numeric prefix makes int.Parse throw.
                 string[] mKeys = key.Split('.');
                 EntityType entityType = (EntityType)int.Parse(mKeys[0]);
                 if (entityType == EntityType.E_Entity_Hero)
                 {
-                    SocketHeroData myHero = getHero(sendTypeJd);
+                    SocketHeroData myHero = getHero(entityJd);
                     myHeros.Add(myHero);
                 }
                 else if(entityType == EntityType.E_Entity_Food)
@@ -39,12 +39,12 @@ public class NetClassData
                     // comes back empty even if the snapshot had food.
                     if (Singleton<GameValues>.Instance.isUpdateNetFood)
                     {
-                        Obj obj = getObj(sendTypeJd);
+                        Obj obj = getObj(entityJd);
                         objs.Add(obj);
                     }
                 }else if(entityType == EntityType.E_Entity_Spike)
                 {
-                    Spike spike = getSpike(sendTypeJd);
+                    Spike spike = getSpike(entityJd);
                     spikes.Add(spike);
                 }
             }

@@ -60,7 +60,7 @@ public class NetManager:Singleton<NetManager>
 	public void startConnectNet()
     {
 		//初始化
-		int test = NetDll.u2_init("arrowio");
+		int initResult = NetDll.u2_init("arrowio");
 
 		////////////////////////
 		//创建http线程
@@ -85,9 +85,9 @@ public class NetManager:Singleton<NetManager>
 	{   
 		// The return value is the byte count of the task GUID written into httpBuffer, and that
 		// GUID becomes the callback key.
-		int code = NetDll.u2_postHttpTask(taskLoopName, httpType, url, content, httpBuffer, httpLen);
+		int guidLength = NetDll.u2_postHttpTask(taskLoopName, httpType, url, content, httpBuffer, httpLen);
 
-		string key = Encoding.UTF8.GetString (this.httpBuffer, 0, code);
+		string key = Encoding.UTF8.GetString (this.httpBuffer, 0, guidLength);
 		RegisterNetCallBack (taskLoopName,key,handler);
 		
 	}
@@ -116,13 +116,13 @@ public class NetManager:Singleton<NetManager>
         int taskCount = NetDll.u2_getRecvTaskCount (NetConfig.HttpName);
 		for (int i = 0; i < taskCount; i++) 
 		{
-            int code = NetDll.u2_frontHttpRecvTask (NetConfig.HttpName, httpBuffer, httpLen);
+            int guidLength = NetDll.u2_frontHttpRecvTask (NetConfig.HttpName, httpBuffer, httpLen);
 			//copy到byte 里面
-            byte[] bt = new byte[code+1];
-            System.Buffer.BlockCopy(httpBuffer, 0, bt, 0, code);
+            byte[] bt = new byte[guidLength+1];
+            System.Buffer.BlockCopy(httpBuffer, 0, bt, 0, guidLength);
             NetData data = new NetData();
             //找到guid
-            data._key = Encoding.UTF8.GetString (bt, 0, code);
+            data._key = Encoding.UTF8.GetString (bt, 0, guidLength);
             // The front task is read fully and then popped before its callback runs, so a handler
             // cannot see or pop the same task.
             if (NetDll.u2_frontHttpRecvTask_success(NetConfig.HttpName,bt))
@@ -131,17 +131,14 @@ public class NetManager:Singleton<NetManager>
                 data._isSuccess = true;
                 data._errorCode = NetDll.u2_frontHttpRecvTask_resultCode(NetConfig.HttpName,bt);
                 Singleton<TempNetData>.Instance.flow += httpBodySize;
-                string _text = Encoding.UTF8.GetString (httpBuffer, 0, httpBodySize);
-                
-                data._data = _text;
+                data._data = Encoding.UTF8.GetString (httpBuffer, 0, httpBodySize);
             }
             else
             {
                 data._isSuccess = false;
                 data._errorCode = NetDll.u2_frontHttpRecvTask_resultCode(NetConfig.HttpName, bt);
                 int httpBodySize = NetDll.u2_frontHttpRecvTask_error(NetConfig.HttpName,bt, httpBuffer, httpLen);
-                string _text = Encoding.UTF8.GetString(httpBuffer, 0, httpBodySize);
-                data._data = _text;
+                data._data = Encoding.UTF8.GetString(httpBuffer, 0, httpBodySize);
                 Singleton<TipsManager>.Instance.showTipOnce("desligar,ligue novamente", new Vector3(0f, Screen.height / 10f * 2f, 0f));
             }
 
@@ -158,10 +155,10 @@ public class NetManager:Singleton<NetManager>
 		int taskCount = NetDll.u2_getRecvTaskCount (NetConfig.SocketName);
 		for (int i = 0; i < taskCount; i++) 
 		{
-			int code = NetDll.u2_frontWebSocketRecvTask (NetConfig.SocketName, socketBuffer, socketLen);
+			int guidLength = NetDll.u2_frontWebSocketRecvTask (NetConfig.SocketName, socketBuffer, socketLen);
             // Zero terminated copy of the GUID, as in HandleHttps.
-            byte[] bt = new byte[code + 1];
-            System.Buffer.BlockCopy(socketBuffer, 0, bt, 0, code);
+            byte[] bt = new byte[guidLength + 1];
+            System.Buffer.BlockCopy(socketBuffer, 0, bt, 0, guidLength);
 
             int _headSize = NetDll.u2_frontWebSocketRecvTask_type(NetConfig.SocketName, bt, socketBuffer, socketLen);
             string strType = Encoding.UTF8.GetString(socketBuffer, 0, _headSize);
@@ -255,7 +252,7 @@ public class NetManager:Singleton<NetManager>
             path += "fail";
         }
         Debugger.Log("ChHECKPROCESS----------  " + path);
-        UmengUtils.m_builder.SendMessageByID(GAEventType.ChHECKPROCESS, (string)path);
+        UmengUtils.m_builder.SendMessageByID(GAEventType.ChHECKPROCESS, path);
     }
 	/// <summary>
 	/// The first handler registered for a key wins; a later registration under the same key is

@@ -21,12 +21,12 @@ public class ObstacleAdderWidth : MonoBehaviour {
         }
         else
         {
-            float x = -0.07f;
-            float y = scaleY / 3;
+            float offsetY = -0.07f;
+            float divisor = scaleY / 3;
             //长方体
-            x = x / y;
+            offsetY = offsetY / divisor;
             yinying.transform.localScale = new Vector3(5, 5, 1);
-            yinying.transform.localPosition = new Vector3(0f, x, 0f);
+            yinying.transform.localPosition = new Vector3(0f, offsetY, 0f);
         }
     }
 	

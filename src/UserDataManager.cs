@@ -289,7 +289,7 @@ public class UserDataManager : Singleton<UserDataManager>
     public EArenaType getArenaType()
     {
         // Defaults to arena 1, the arena unlocked in fresh arena data.
-        return (EArenaType)PlayerPrefs.GetInt("arenatype", 1);
+        return (EArenaType)PlayerPrefs.GetInt("arenatype", (int)EArenaType.eLow);
     }
 
     public void setArenaType(EArenaType type)
@@ -359,7 +359,7 @@ public class UserDataManager : Singleton<UserDataManager>
             {
                 useradata.arenaList[i] = new UserArenaOne();
             }
-            useradata.arenaList[1].unlock = true;
+            useradata.arenaList[(int)EArenaType.eLow].unlock = true;
             useradata.heighFirstUnlock = 0;
             // Set before saving, because SaveArenaData does nothing while arenaData is null.
             arenaData = useradata;
@@ -369,8 +369,7 @@ public class UserDataManager : Singleton<UserDataManager>
 
         // Saved data is returned as stored; its array length is whatever was saved, not
         // MAXARENANUMBER.
-        UserArenaData useradata1 = JsonMapper.ToObject<UserArenaData>(jsonLoad);
-        return useradata1;
+        return JsonMapper.ToObject<UserArenaData>(jsonLoad);
 
 
     }
