@@ -17,7 +17,7 @@ public class NetClassData
         List<SocketHeroData> myHeros = new List<SocketHeroData>();
         List<Obj> objs = new List<Obj>();
         List<Spike> spikes = new List<Spike>();
-        if (data.Contains("entities"))
+        if (data.ContainsKey("entities"))
         {
             JsonData entitiesJD = data["entities"];
             ICollection<string> keys = entitiesJD.Keys;
@@ -56,12 +56,12 @@ public class NetClassData
         list.objs = objs;
         list.spikes = spikes;
 
-        if (data.Contains("enterRoomTime"))
+        if (data.ContainsKey("enterRoomTime"))
         {
             list.enterRoomTime = long.Parse(data["enterRoomTime"].ToString());
         }
 
-        if (data.Contains("serverArgs"))
+        if (data.ContainsKey("serverArgs"))
         {
             Singleton<TempNetData>.Instance.serverArgs = data["serverArgs"].ToString();
             Debugger.Log("TempNetData.Instance.serverArgs = " + Singleton<TempNetData>.Instance.serverArgs);
@@ -70,7 +70,7 @@ public class NetClassData
         // Room is always non-null; without a "room" block every field keeps its default, so check
         // state before trusting roomId.
         Room room = new Room();
-        if (data.Contains("room"))
+        if (data.ContainsKey("room"))
         {
             JsonData roomJd = data["room"];
             room.roomId = (int)roomJd["roomId"];
@@ -112,23 +112,23 @@ public class NetClassData
         mHero.hpMax = float.Parse(hattr["max"].ToString());
         mHero.moving = (int)hattr["move"];
         mHero.eTime = long.Parse(hattr["etime"].ToString());
-        if (hattr.Contains("fight"))
+        if (hattr.ContainsKey("fight"))
         {
             mHero.fightNum = int.Parse(hattr["fight"].ToString());
         }
-        if (hattr.Contains("topFight"))
+        if (hattr.ContainsKey("topFight"))
         {
             mHero.topFightNum = int.Parse(hattr["topFight"].ToString());
         }
-        if (hattr.Contains("skinId"))
+        if (hattr.ContainsKey("skinId"))
         {
             mHero.skinId = int.Parse(hattr["skinId"].ToString());
         }
-        if (hattr.Contains("buffs"))
+        if (hattr.ContainsKey("buffs"))
         {
             mHero.buffs = getBuffs(hattr["buffs"]);
         }
-        if (hattr.Contains("babies"))
+        if (hattr.ContainsKey("babies"))
         {
             mHero.babys = getBabys(hattr["babies"], mHero.entityId);
         }
@@ -139,11 +139,11 @@ public class NetClassData
         point.y = float.Parse(heroJD["loc"]["y"].ToString()) / 100f;
         mHero.point = point;
         //skill
-        if (hattr.Contains("skill"))
+        if (hattr.ContainsKey("skill"))
         {
             mHero.skill = getSkill(hattr["skill"]);
         }
-        if (hattr.Contains("skills"))
+        if (hattr.ContainsKey("skills"))
         {
             // The skills array is round-tripped through JSON text to map it to a List<int>.
             mHero.skillList = JsonMapper.ToObject<List<int>>(hattr["skills"].ToJson());
@@ -220,7 +220,7 @@ public class NetClassData
         spike.y = float.Parse(spikeJD["loc"]["y"].ToString());
         spike.type = (int)spikeJD["pub"]["sid"];
         spike.hit = 0;
-        if (spikeJD["pub"].Contains("hit"))
+        if (spikeJD["pub"].ContainsKey("hit"))
         {
             // hit defaults to 0 when "pub" has no "hit" field.
             spike.hit = (long)spikeJD["pub"]["hit"];
