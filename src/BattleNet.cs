@@ -63,12 +63,12 @@ public class BattleNet : Singleton<BattleNet>
 		json["x"] = (int)(x * 100f);
 		json["y"] = (int)(z * 100f);
 		json["move"] = Singleton<EnemyManager>.Instance.getIsMoving() ? 1 : 0;
-		json["mx"] = (double)net.moveX;
-		json["my"] = (double)net.moveY;
+		json["mx"] = net.moveX;
+		json["my"] = net.moveY;
 		json["time"] = net.skillTime;
 		json["learn"] = net.learnSkillId;
-		json["myHurt"] = (double)net.myHurt;
-		json["enemyHurt"] = (double)net.enemyHurt;
+		json["myHurt"] = net.myHurt;
+		json["enemyHurt"] = net.enemyHurt;
 		json["enemyId"] = net.enemyId;
 		json["eatId"] = net.eatObjId;
 		json["eatType"] = net.eatObjType;
